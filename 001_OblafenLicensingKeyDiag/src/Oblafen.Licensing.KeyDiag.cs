@@ -1,0 +1,107 @@
+/*
+ * Defines one exception type whose main constructor turns a numeric error code and format
+ * arguments into message text, then stores the code and a severity on the base-class properties.
+ * The other constructors pass straight through to the base and leave code and severity unset. A
+ * protected serialization constructor goes with the Serializable attribute so instances can be
+ * serialized and rebuilt.
+ */
+namespace Oblafen.Licensing.KeyDiag
+{
+    using System;
+    using System.Drawing.Design;
+    using System.Drawing.Text;
+    using System.Media;
+    using System.Resources;
+    using System.Runtime.Serialization;
+    using System.Security.Principal;
+    using System.Windows.Forms;
+    using Oblafen.Utilities;
+
+    [Serializable]
+    public class KeyDiagException : OblafenException
+    {
+        /// <summary>
+        /// Codes run without gaps from 1 upward, and each value is handed unchanged to the message
+        /// lookup, so renumbering one changes which text it resolves.
+        /// </summary>
+        public const int ErrorFailedToInitializeConfigReader = 1;
+        public const int ErrorInvalidXmlAttributeValue = 2;
+        public const int ErrorFailedToFindRootElement = 3;
+        public const int ErrorFailedToFindFile = 4;
+        public const int ErrorFailedToReadHeaderConfigData = 5;
+        public const int ErrorFailedToFindFolder = 6;
+        public const int ErrorFailedToReadProductKeyDefinition = 7;
+        public const int ErrorFailedToFindEnumeration = 8;
+        public const int ErrorFailedToValidateXmlSchema = 9;
+        public const int ErrorUndefinedKeyFieldType = 10;
+        public const int ErrorFailedToParseConfigurationData = 11;
+        public const int ErrorFailedToParseConfigEnumItems = 12;
+        public const int ErrorFailedToParseProductConfigOptions = 13;
+        public const int ErrorFailedToCreateKeyDiagHeaderDisplayInfo = 14;
+        public const int ErrorFailedToCreateProductKeyDisplayInfo = 15;
+        public const int ErrorFailedToReadLicenseInfoForAnyProduct = 16;
+        public const int ErrorMemeberVariableNotInitialized = 17;
+        /// <summary>
+        /// Hex and decimal literals are mixed, but the sequence stays unbroken: 0x12 is 18, right
+        /// after 17, and the last code, 0x25, is 37.
+        /// </summary>
+        public const int ErrorFailedToCalculateGridWidth = 0x12;
+        public const int ErrorFailedToCreateGridObject = 0x13;
+        public const int ErrorFailedToFindResource = 20;
+        public const int ErrorInvalidArgument = 0x15;
+        public const int ErrorFailedToCreateProductButton = 0x16;
+        public const int ErrorFailedToPrintLicenseReport = 0x17;
+        public const int ErrorFailedToSaveLicenseReport = 0x18;
+        public const int ErrorFailedToGetTableForLicenseWithNoConfiguration = 0x19;
+        public const int ErrorUtilityMethodFailure = 0x1a;
+        public const int ErrorFailedToLocalizeLicenseHeader = 0x1b;
+        public const int ErrorFailedToLocalizeProductLicense = 0x1c;
+        public const int ErrorFailedToLocalizeLicenseItem = 0x1d;
+        public const int ErrorFailedToInstantiateKeyDiagDisplayInfo = 30;
+        public const int ErrorFailedToCacheLicenseType = 0x1f;
+        public const int ErrorFailedToGetLicenseTypeFromCache = 0x20;
+        public const int ErrorFailedToTransformIntoHtml = 0x21;
+        public const int ErrorFailedToBuildXmlDocumentFromGrid = 0x22;
+        public const int ErrorPrintDocumentIsNotInitialized = 0x23;
+        public const int ErrorFailedNoLicenseKey = 0x24;
+        public const int ErrorFailedLicenseService = 0x25;
+
+        public KeyDiagException()
+        {
+        }
+
+        public KeyDiagException(string message) : base(message)
+        {
+        }
+
+        public KeyDiagException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+
+        /// <summary>
+        /// Deserialization calls this constructor; because it only forwards to the base, all state
+        /// lives in the base class.
+        /// </summary>
+        protected KeyDiagException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+        }
+
+        /// <summary>
+        /// The message comes from static ErrMsg inside the base-constructor call, because instance
+        /// members aren't available yet; Severity and ErrorCode are set only after the base
+        /// constructor returns.
+        /// </summary>
+        public KeyDiagException(OblafenExceptionSeverity severity, int errorCode, Exception innerException, params object[] args) : base(ErrMsg(errorCode, args), innerException)
+        {
+            base.Severity = severity;
+            base.ErrorCode = errorCode;
+        }
+
+        private static string ErrMsg(int errorCode, params object[] args)
+        {
+            // Hands the resource base name and this type to the base helper, together with the
+            // code and args, to build the message text.
+            return FormatErrorString("Oblafen.Licensing.KeyDiag.KeyDiagResources", typeof(KeyDiagException), errorCode, args);
+        }
+    }
+}
