@@ -6,7 +6,7 @@ using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using Oblafen.Licensing.KeyDiag.DataSecurity;
+using Oblafen.Licensing.KeyDiag.KeyDiagDataProtection;
 using Oblafen.Utilities;
 
 namespace Oblafen.Licensing.KeyDiag

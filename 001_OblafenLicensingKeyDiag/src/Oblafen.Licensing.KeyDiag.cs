@@ -104,4 +104,70 @@ namespace Oblafen.Licensing.KeyDiag
             return FormatErrorString("Oblafen.Licensing.KeyDiag.KeyDiagResources", typeof(KeyDiagException), errorCode, args);
         }
     }
+
+    /// <summary>
+    /// Error codes of the configuration reader and the grid helper, named after the
+    /// KeyDiagException codes whose messages they pick.
+    /// </summary>
+    public enum KeyDiagExceptions
+    {
+        CREATING_CONFIGURATIONREADER = KeyDiagException.ErrorFailedToInitializeConfigReader,
+        INVALID_HEADER_CONFIG_FILE = KeyDiagException.ErrorFailedToFindRootElement,
+        HEADER_CONFIG_FILE_NOT_FOUND = KeyDiagException.ErrorFailedToFindFile,
+        LOADING_HEADER_INFORMATION = KeyDiagException.ErrorFailedToReadHeaderConfigData,
+        PRODUCT_KEY_DIRECTORY_MISSING = KeyDiagException.ErrorFailedToFindFolder,
+        LOADING_PRODUCT_KEY_INFORMATION = KeyDiagException.ErrorFailedToReadProductKeyDefinition,
+        XML_SCHEMA_NOT_MATCH = KeyDiagException.ErrorFailedToValidateXmlSchema,
+        UTILITY_PROPERTY_UNINITIALIZED_EXCEPTION = KeyDiagException.ErrorMemeberVariableNotInitialized,
+        CALCULATING_GRID_WIDTH = KeyDiagException.ErrorFailedToCalculateGridWidth,
+        CREATING_GRID_OBJECT = KeyDiagException.ErrorFailedToCreateGridObject
+    }
+
+    /// <summary>
+    /// Error codes of the key display information, the same numbers that the update display
+    /// information throws at the matching places.
+    /// </summary>
+    public enum KeyDiagExceptionCode
+    {
+        KeyDiag_GeneralError = KeyDiagException.ErrorFailedToReadHeaderConfigData,
+        KeyDiag_ProductConfigurationDefinitionsNotStored = KeyDiagException.ErrorFailedToReadLicenseInfoForAnyProduct,
+        KeyDiag_KeyDisplayConstructionError = KeyDiagException.ErrorFailedToInstantiateKeyDiagDisplayInfo,
+        KeyDiag_ConfigurationDirectoryNotfound = KeyDiagException.ErrorFailedToFindFolder,
+        KeyDiag_LicenseConfigDisplayDefNotFound = KeyDiagException.ErrorFailedToCreateProductKeyDisplayInfo,
+        KeyDiag_LicenseDisplayInfoNotAdded = KeyDiagException.ErrorFailedToGetLicenseTypeFromCache,
+        KeyDiag_GetLicenseTypeInfoError = KeyDiagException.ErrorFailedToCacheLicenseType,
+        KeyDiag_CreatingTableError = KeyDiagException.ErrorFailedToGetTableForLicenseWithNoConfiguration,
+        KeyDiag_LicenseTypeDisplayInfoNotFound = KeyDiagException.ErrorFailedToCreateKeyDiagHeaderDisplayInfo,
+        KeyDiag_LicenseConfigDataItemParseError = KeyDiagException.ErrorUndefinedKeyFieldType,
+        KeyDiag_ParsingConfigDataError = KeyDiagException.ErrorFailedToParseConfigurationData,
+        KeyDiag_ParsingConfigEnumItemsError = KeyDiagException.ErrorFailedToParseConfigEnumItems,
+        KeyDiag_ConfigOptionsParsingError = KeyDiagException.ErrorFailedToParseProductConfigOptions
+    }
+
+    /// <summary>
+    /// Status codes that the licensing module returns for a product's key.
+    /// </summary>
+    public enum KeyDiagStatus
+    {
+        KeyDiag_StatusSuccess = Constants.CCFLIC_OK,
+        KeyDiag_StatusPKFile = Constants.CCFLIC_WAIT,
+        KeyDiag_StatusNoValidPK = Constants.CCFLIC_NO_LIC,
+        KeyDiag_StatusBadLib = Constants.CCFLIC_NO_KEY,
+        KeyDiag_StatusNoProductKey = Constants.CCFLIC_NO_PRODUCT,
+        KeyDiag_StatusExpired = Constants.CCFLIC_ERR_LIC_EXPIRED,
+        KeyDiag_StatusWrongPK = Constants.CCFLIC_SERVICE_ERROR
+    }
+
+    /// <summary>
+    /// Error codes of the view.
+    /// </summary>
+    public sealed class KeyDiagMessage
+    {
+        private KeyDiagMessage()
+        {
+        }
+
+        public const int ProductButtonDisplayPosition = KeyDiagException.ErrorFailedToCreateProductButton;
+        public const int KeyDiagDisplayPosition = KeyDiagException.ErrorFailedToCreateProductKeyDisplayInfo;
+    }
 }

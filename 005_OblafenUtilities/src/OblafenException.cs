@@ -161,6 +161,13 @@ namespace Oblafen.Utilities
         /// <summary>
         /// Failure
         /// </summary>
-        Failure
+        Failure,
+        /// <summary>
+        /// Other names of Failure used by the callers.
+        /// </summary>
+        Error = Failure,
+        ERROR = Failure,
+        Fatal = Failure,
+        SEV_ERROR = Failure
     };
 }

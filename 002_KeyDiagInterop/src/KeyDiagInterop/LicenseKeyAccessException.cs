@@ -3,7 +3,7 @@
  */
 using System;
 
-namespace KeyDiagInterop
+namespace Oblafen.Licensing.KeyDiag.KeyDiagInterop
 {
     public class LicenseKeyAccessException : Exception
     {
