@@ -41,7 +41,7 @@ namespace Oblafen.Licensing.KeyDiag
         const int VERTICAL_PADDING_FOR_BUTTONS = 20;
         const int BUTTON_WIDTH = 100;
         const int BUTTON_HEIGHT = 80;
-        const string IMAGES_DIRECTORY = @".\Bitmaps\";
+        static readonly string IMAGES_DIRECTORY = Path.DirectorySeparatorChar + "Bitmaps" + Path.DirectorySeparatorChar;
         const string IMAGES_DEFAULT = "sfcview.bmp";
         const string IMAGES_EXTENSION = ".bmp";
         const string XSL_FILESAVE = "KeyDiagXsl.xsl";
