@@ -70,6 +70,13 @@ namespace Oblafen.Licensing.KeyDiag
                 {
                     effectivePageBounds = ppea.MarginBounds;
                 }
+                else if (gr.IsVisibleClipEmpty)
+                {
+                    // Mono's printer graphics reports no visible area and draws in points (1/72 inch),
+                    // while the margins are in hundredths of an inch.
+                    effectivePageBounds = new RectangleF(ppea.MarginBounds.X * 0.72f, ppea.MarginBounds.Y * 0.72f,
+                        ppea.MarginBounds.Width * 0.72f, ppea.MarginBounds.Height * 0.72f);
+                }
                 else
                 {
                     effectivePageBounds = new RectangleF(
@@ -131,7 +138,9 @@ namespace Oblafen.Licensing.KeyDiag
                             positionX,
                             positionY,
                             _itemMaxNameLength,
-                            _itemFont.GetHeight()
+                            // No height limit where the graphics reports no visible area (Mono's
+                            // printer graphics draws nothing in a bounded layout rectangle).
+                            gr.IsVisibleClipEmpty ? 0 : _itemFont.GetHeight()
                             );
 
                         DataTable dataTable = (DataTable)dg.DataSource ;
