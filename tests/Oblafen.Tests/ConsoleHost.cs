@@ -30,7 +30,7 @@ namespace Oblafen.Tests
 
         public ConsoleHost(string keyFile = "installed.key", string workingDir = null)
         {
-            Environment.SetEnvironmentVariable("OBLAFEN_LICENSE_KEY", keyFile == null ? null : Path.Combine(OutputDir, "keys", keyFile));
+            Environment.SetEnvironmentVariable("OBLAFEN_LICENSE_KEY", Path.Combine(OutputDir, "keys", keyFile));
             Environment.CurrentDirectory = workingDir ?? OutputDir;
             ResetPlugin();
             _timer.Tick += AnswerModalForms;
@@ -91,6 +91,28 @@ namespace Oblafen.Tests
                 }
             }
             return grids;
+        }
+
+        /// <summary>An Answer for a file dialog: types the file name and presses Open or Save.</summary>
+        public static Func<Form, bool> ChooseFile(string path)
+        {
+            return form =>
+            {
+                ComboBox fileName = Descendants(form).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                if (fileName == null) return false;
+                fileName.Text = path;
+                Descendants(form).OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+                return true;
+            };
+        }
+
+        public static IEnumerable<Control> Descendants(Control root)
+        {
+            foreach (Control child in root.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in Descendants(child)) yield return grandChild;
+            }
         }
 
         public static object Call(object target, string method, params object[] args)

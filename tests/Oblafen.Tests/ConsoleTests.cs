@@ -33,7 +33,8 @@ namespace Oblafen.Tests
         [Fact]
         public void StartWithoutAnInstalledKeyShowsNoValidKey()
         {
-            using (var host = new ConsoleHost(keyFile: null))
+            // Mono does not unset a variable for native code, so the variable names a missing file.
+            using (var host = new ConsoleHost(keyFile: "no-such.key"))
             {
                 Form form = host.CreateMainForm();
 

@@ -1,0 +1,238 @@
+using System;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using Oblafen.Licensing.KeyDiag;
+using Oblafen.ManagementConsole;
+using Xunit;
+
+namespace Oblafen.Tests
+{
+    public class JobTests
+    {
+        private static Button ToolbarButton(Form form, string name)
+        {
+            return (Button)form.Controls[name];
+        }
+
+        private static Control Container(Form form)
+        {
+            return ConsoleHost.Find(form, "Pnl_LicenseContainer");
+        }
+
+        [Fact]
+        public void ProductButtonShowsTheHeaderAndThatProductAlone()
+        {
+            using (var host = new ConsoleHost())
+            {
+                Form form = host.CreateMainForm();
+                form.Show();
+                Button product = ConsoleHost.Find(form, "Pnl_ProductBtnContainer").Controls.OfType<Button>().Single(b => b.Text == "Report Studio");
+
+                product.PerformClick();
+
+                Assert.Equal(new[] { "License Key Information", "Report Studio", "Options", "Export Formats" }, ConsoleHost.Grids(Container(form)).Keys);
+                Assert.Equal(SystemColors.ActiveBorder, product.BackColor);
+            }
+        }
+
+        [Fact]
+        public void SummaryShowsEveryProductAgainAndClearsTheHighlight()
+        {
+            using (var host = new ConsoleHost())
+            {
+                Form form = host.CreateMainForm();
+                form.Show();
+                Button product = ConsoleHost.Find(form, "Pnl_ProductBtnContainer").Controls.OfType<Button>().Single(b => b.Text == "Field Agent");
+                product.PerformClick();
+
+                ToolbarButton(form, "Btn_Summary").PerformClick();
+
+                Assert.Equal(4, Container(form).Controls.Count);
+                Assert.Contains("Dispatch Server", ConsoleHost.Grids(Container(form)).Keys);
+                Assert.Equal(Color.White, product.BackColor);
+            }
+        }
+
+        [Fact]
+        public void SaveWritesTheShownReportAsAnHtmlPage()
+        {
+            string report = Path.Combine(Path.GetTempPath(), "oblafen-report.html");
+            File.Delete(report);
+            using (var host = new ConsoleHost())
+            {
+                Form form = host.CreateMainForm();
+                form.Show();
+                host.Answer = ConsoleHost.ChooseFile(report);
+
+                ToolbarButton(form, "Btn_Save").PerformClick();
+
+                Assert.Empty(host.Messages);
+            }
+            var html = new XmlDocument();
+            html.Load(report);
+            Assert.Equal("html", html.DocumentElement.Name);
+            var captions = html.SelectNodes("//table/caption").Cast<XmlNode>().Select(c => c.InnerText).ToList();
+            Assert.Equal("License Key Information", captions[0]);
+            Assert.Subset(captions.ToHashSet(), new[] { "Field Agent", "Report Studio", "Dispatch Server", "Options", "Export Formats", "Integrations" }.ToHashSet());
+            XmlNode serial = html.SelectSingleNode("//tr[td='License Serial Number']");
+            Assert.Equal("OB-2026-0417", serial.ChildNodes[1].InnerText);
+            Assert.Equal("#e5ecf3", html.SelectSingleNode("//tr[td='Key Format Version']/@bgcolor").Value);
+            Assert.Null(serial.Attributes["bgcolor"]);
+        }
+
+        [Fact]
+        public void PrintDrawsTheShownKeyPageByPage()
+        {
+            using (var host = new ConsoleHost())
+            {
+                Form form = host.CreateMainForm();
+                var document = new KeyDiagPrintDocument { Controls = Container(form).Controls };
+                var pages = new PagePrinter();
+                document.PrintController = pages;
+                document.DefaultPageSettings.PaperSize = new PaperSize("Short", 600, 500);
+
+                document.Print();
+
+                Assert.True(pages.Pages.Count > 2);
+                int left = document.DefaultPageSettings.Margins.Left;
+                Assert.All(pages.Pages, page => Assert.True(pages.Inked(page, left, left + 100), "no item names"));
+                Assert.All(pages.Pages, page => Assert.True(pages.Inked(page, left + 150, page.Width), "no item values"));
+            }
+        }
+
+        [Fact]
+        public void CompareShowsTheUpdateKeyBesideTheCurrentKeyUntilCurrentKey()
+        {
+            using (var host = new ConsoleHost())
+            {
+                Form form = host.CreateMainForm();
+                form.Show();
+                Button compare = ToolbarButton(form, "Btn_Compare");
+                host.Answer = ConsoleHost.ChooseFile(Path.Combine(ConsoleHost.OutputDir, "keys", "update-same-serial.plic"));
+
+                compare.PerformClick();
+
+                Control update = ConsoleHost.Find(form, "Pnl_LicenseUpdateContainer");
+                Assert.Equal("2500", ConsoleHost.Grids(update)["Field Agent"]["Field Devices"]);
+                Assert.Equal("1200", ConsoleHost.Grids(Container(form))["Field Agent"]["Field Devices"]);
+                Assert.Equal("Current Key", compare.Text);
+                Assert.All(new[] { "Btn_Save", "Btn_Print", "Btn_Summary" }, name => Assert.False(ToolbarButton(form, name).Enabled));
+
+                compare.PerformClick();
+
+                Assert.Empty(form.Controls.Find("Pnl_LicenseUpdateContainer", true));
+                Assert.Equal("Compare", compare.Text);
+                Assert.All(new[] { "Btn_Save", "Btn_Print", "Btn_Summary" }, name => Assert.True(ToolbarButton(form, name).Enabled));
+                Assert.Empty(host.Messages);
+            }
+        }
+
+        [Theory]
+        [InlineData("update-other-serial.plic", "The update file did not match the license key that was found.")]
+        [InlineData(null, null)]
+        public void CompareWithAnotherSerialOrCancelLeavesTheConsoleAsItWas(string updateKey, string message)
+        {
+            using (var host = new ConsoleHost())
+            {
+                Form form = host.CreateMainForm();
+                form.Show();
+                Button compare = ToolbarButton(form, "Btn_Compare");
+                host.Answer = updateKey != null
+                    ? ConsoleHost.ChooseFile(Path.Combine(ConsoleHost.OutputDir, "keys", updateKey))
+                    : dialog => { if (dialog.Text != "Open") return false; dialog.DialogResult = DialogResult.Cancel; return true; };
+
+                compare.PerformClick();
+
+                Assert.Equal(message == null ? new string[0] : new[] { message }, host.Messages);
+                Assert.Equal("Compare", compare.Text);
+                Assert.True(ToolbarButton(form, "Btn_Save").Enabled);
+                Assert.Empty(form.Controls.Find("Pnl_LicenseUpdateContainer", true));
+                Assert.True(ConsoleHost.Find(form, "Pnl_ProductListContainer").Visible);
+            }
+        }
+
+        [Fact]
+        public void AboutOpensTheAboutDialogAndOkClosesIt()
+        {
+            using (var host = new ConsoleHost())
+            {
+                Form form = host.CreateMainForm();
+                string shown = null;
+                host.Answer = dialog =>
+                {
+                    if (!(dialog is AboutDialogBox)) return false;
+                    shown = string.Join(" ", ConsoleHost.Descendants(dialog).Select(c => c.Text));
+                    ConsoleHost.Descendants(dialog).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                    return true;
+                };
+
+                ConsoleHost.Call(form, "lnklblAbout_LinkClicked", form.Controls["lnklblAbout"], null);
+
+                Assert.Contains("Oblafen Management Console", shown);
+                Assert.Contains("Version", shown);
+                Assert.Empty(Application.OpenForms.OfType<AboutDialogBox>());
+            }
+        }
+
+        [Fact]
+        public void ClosingSavesTheWindowSettingsAndTheNextStartRestoresThem()
+        {
+            using (var host = new ConsoleHost())
+            {
+                host.Replace("AppConfig.xml", File.ReadAllText(Path.Combine(ConsoleHost.OutputDir, "AppConfig.xml")));
+                Form form = host.CreateMainForm();
+                form.Show();
+                form.Location = new Point(40, 50);
+                form.ClientSize = new Size(900, 600);
+
+                form.Close();
+
+                var config = new XmlDocument();
+                config.Load(Path.Combine(ConsoleHost.OutputDir, "AppConfig.xml"));
+                XmlElement settings = (XmlElement)config.SelectSingleNode("/ApplicationConfiguration/MainFormSettings");
+                Assert.Equal(new[] { "40", "50", "900", "600", "0" },
+                    new[] { "xcoord", "ycoord", "width", "height", "maximized" }.Select(settings.GetAttribute));
+
+                ConsoleHost.ResetPlugin();
+                Form next = host.CreateMainForm();
+                next.Show();
+                Assert.Equal(FormWindowState.Normal, next.WindowState);
+                Assert.Equal(new Size(900, 600), next.ClientSize);
+                next.Dispose();
+            }
+        }
+    }
+
+    /// <summary>Prints each page onto a bitmap, with no printer.</summary>
+    internal sealed class PagePrinter : PrintController
+    {
+        public readonly System.Collections.Generic.List<Bitmap> Pages = new System.Collections.Generic.List<Bitmap>();
+
+        public override Graphics OnStartPage(PrintDocument document, PrintPageEventArgs e)
+        {
+            var page = new Bitmap(e.PageBounds.Width, e.PageBounds.Height);
+            Pages.Add(page);
+            Graphics graphics = Graphics.FromImage(page);
+            graphics.Clear(Color.White);
+            return graphics;
+        }
+
+        public override void OnEndPage(PrintDocument document, PrintPageEventArgs e)
+        {
+            e.Graphics.Dispose();
+        }
+
+        /// <summary>Whether anything dark was drawn between the two x positions.</summary>
+        public bool Inked(Bitmap page, int fromX, int toX)
+        {
+            for (int x = fromX; x < Math.Min(toX, page.Width); x++)
+                for (int y = 0; y < page.Height; y++)
+                    if (page.GetPixel(x, y).GetBrightness() < 0.5f) return true;
+            return false;
+        }
+    }
+}
