@@ -30,7 +30,7 @@ namespace Oblafen.Tests
 
         public ConsoleHost(string keyFile = "installed.key", string workingDir = null)
         {
-            Environment.SetEnvironmentVariable("OBLAFEN_LICENSE_KEY", Path.Combine(OutputDir, "keys", keyFile));
+            Environment.SetEnvironmentVariable("OBLAFEN_LICENSE_KEY", keyFile == null ? null : Path.Combine(OutputDir, "keys", keyFile));
             Environment.CurrentDirectory = workingDir ?? OutputDir;
             ResetPlugin();
             _timer.Tick += AnswerModalForms;

@@ -33,8 +33,7 @@ namespace Oblafen.Tests
         [Fact]
         public void StartWithoutAnInstalledKeyShowsNoValidKey()
         {
-            // Mono does not unset a variable for native code, so the variable names a missing file.
-            using (var host = new ConsoleHost(keyFile: "no-such.key"))
+            using (var host = new ConsoleHost(keyFile: null))
             {
                 Form form = host.CreateMainForm();
 

@@ -110,10 +110,23 @@ namespace Oblafen.Tests
             using (var host = new ConsoleHost(workingDir: empty))
             {
                 RunMain();
+                ConsumeQuitMessage();
 
                 string expected = "The configuration file " + empty + "\\AppConfig.xml was not found." +
                     " [Oblafen.ManagementConsole.ConfigLoader.ConsoleConfigException:4] ";
                 Assert.Equal(new[] { expected, expected + Environment.NewLine + "----------" + Environment.NewLine }, host.Messages);
+            }
+        }
+
+        /// <summary>Main's Application.Exit leaves a quit message that would end the next modal loop at once.</summary>
+        private static void ConsumeQuitMessage()
+        {
+            using (var form = new Form())
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (sender, e) => form.Close();
+                timer.Start();
+                form.ShowDialog();
             }
         }
     }
