@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -39,6 +41,36 @@ namespace Oblafen.Tests
 
                 Assert.Equal(new[] { "No valid license key was found on this machine." }, host.Messages);
                 Assert.Empty(ConsoleHost.Find(form, "Pnl_ProductBtnContainer").Controls);
+            }
+        }
+
+        [Fact]
+        public void KeyValuesFollowTheRulesOfTheirItemDefinitions()
+        {
+            string line = File.ReadLines(Path.Combine(ConsoleHost.OutputDir, "keys", "installed.key")).First(l => l.StartsWith("101 "));
+            byte[] key = line.Substring(4).Split(' ').Select(b => Convert.ToByte(b, 16)).ToArray();
+            const int product = 34;
+            key[product] = key[product + 1] = 0xff;                   // Maximum Users: its unlimited value
+            key[product + 4] = 0;                                     // Remote Sites: hidden when zero
+            key[product + 25] = key[product + 26] = 0;                // Maintenance Expires: none
+            key[product + 28] = 7;                                    // Deployment Mode: no such value
+            key[product + 29] = 0x04;                                 // options shown when enabled: Advanced Routing
+            key[product + 30] = 0x00;                                 // Integrations, all shown: none enabled
+            string keyFile = Path.Combine(Path.GetTempPath(), "oblafen-rules.key");
+            File.WriteAllText(keyFile, "101 " + BitConverter.ToString(key).Replace('-', ' ') + Environment.NewLine);
+
+            using (var host = new ConsoleHost(keyFile))
+            {
+                var grids = ConsoleHost.Grids(ConsoleHost.Find(host.CreateMainForm(), "Pnl_LicenseContainer"));
+
+                var dispatch = grids["Dispatch Server"];
+                Assert.Equal("Unlimited", dispatch["Maximum Users"]);
+                Assert.False(dispatch.ContainsKey("Remote Sites"));
+                Assert.Equal("No Expiration", dispatch["Maintenance Expires"]);
+                Assert.Equal("Unknown", dispatch["Deployment Mode"]);
+                Assert.Equal(new[] { "The value 7 of the enumeration Deployment Mode is not defined in the configuration." }, host.Messages);
+                Assert.Equal(new[] { "Advanced Routing" }, grids["Dispatch Server options"].Keys);
+                Assert.Equal(new[] { "Disabled", "Disabled", "Disabled" }, grids["Integrations"].Values);
             }
         }
     }

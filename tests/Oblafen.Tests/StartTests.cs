@@ -102,19 +102,27 @@ namespace Oblafen.Tests
             }
         }
 
-        [Fact]
-        public void MissingAppConfigEndsInTheConsoleConfigMessageChain()
+        [Theory]
+        [InlineData(false, "The configuration file {0}\\AppConfig.xml was not found.", "ConsoleConfigException:4] ")]
+        [InlineData(true, "The configuration does not match the schema {0}\\AppConfig.xsd:", "ConsoleConfigException:8] ")]
+        public void AppConfigErrorsEndInTheConsoleConfigMessageChain(bool brokenSchema, string message, string code)
         {
-            string empty = Path.Combine(Path.GetTempPath(), "oblafen-empty");
-            Directory.CreateDirectory(empty);
-            using (var host = new ConsoleHost(workingDir: empty))
+            string dir = brokenSchema ? ConsoleHost.OutputDir : Path.Combine(Path.GetTempPath(), "oblafen-empty");
+            Directory.CreateDirectory(dir);
+            using (var host = new ConsoleHost(workingDir: dir))
             {
+                if (brokenSchema)
+                {
+                    host.Replace("AppConfig.xml", File.ReadAllText(Path.Combine(dir, "AppConfig.xml")).Replace("maximized=\"0\"", "maximized=\"yes\""));
+                }
+
                 RunMain();
                 ConsumeQuitMessage();
 
-                string expected = "The configuration file " + empty + "\\AppConfig.xml was not found." +
-                    " [Oblafen.ManagementConsole.ConfigLoader.ConsoleConfigException:4] ";
-                Assert.Equal(new[] { expected, expected + Environment.NewLine + "----------" + Environment.NewLine }, host.Messages);
+                Assert.Equal(2, host.Messages.Count);
+                Assert.StartsWith(string.Format(message, dir), host.Messages[0]);
+                Assert.EndsWith(code, host.Messages[0]);
+                Assert.Equal(host.Messages[0] + Environment.NewLine + "----------" + Environment.NewLine, host.Messages[1]);
             }
         }
 
