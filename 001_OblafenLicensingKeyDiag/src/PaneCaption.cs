@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
@@ -26,7 +25,6 @@ namespace IssueVision
             ForeColor = Color.White;
         }
 
-        [Category("Appearance")]
         public string Caption
         {
             get { return _caption; }
@@ -36,28 +34,24 @@ namespace IssueVision
         /// <summary>
         /// When set, the caption is drawn in the system's active caption colours while the pane has the focus.
         /// </summary>
-        [Category("Appearance")]
         public bool AllowActive
         {
             get { return _allowActive; }
             set { _allowActive = value; Invalidate(); }
         }
 
-        [Category("Appearance")]
         public bool AntiAlias
         {
             get { return _antiAlias; }
             set { _antiAlias = value; Invalidate(); }
         }
 
-        [Category("Appearance")]
         public Color InactiveGradientHighColor
         {
             get { return _inactiveGradientHighColor; }
             set { _inactiveGradientHighColor = value; Invalidate(); }
         }
 
-        [Category("Appearance")]
         public Color InactiveGradientLowColor
         {
             get { return _inactiveGradientLowColor; }
