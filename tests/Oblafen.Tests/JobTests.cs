@@ -90,17 +90,14 @@ namespace Oblafen.Tests
             using (var host = new ConsoleHost())
             {
                 Form form = host.CreateMainForm();
-                var document = new KeyDiagPrintDocument { Controls = Container(form).Controls };
-                var pages = new PagePrinter();
-                document.PrintController = pages;
-                document.DefaultPageSettings.PaperSize = new PaperSize("Short", 600, 500);
+                var document = new PagePrinter { Controls = Container(form).Controls };
+                const int left = 100;
 
-                document.Print();
+                document.PrintPages(new Size(600, 500), left);
 
-                Assert.True(pages.Pages.Count > 2);
-                int left = document.DefaultPageSettings.Margins.Left;
-                Assert.All(pages.Pages, page => Assert.True(pages.Inked(page, left, left + 100), "no item names"));
-                Assert.All(pages.Pages, page => Assert.True(pages.Inked(page, left + 150, page.Width), "no item values"));
+                Assert.True(document.Pages.Count > 2);
+                Assert.All(document.Pages, page => Assert.True(PagePrinter.Inked(page, left, left + 100), "no item names"));
+                Assert.All(document.Pages, page => Assert.True(PagePrinter.Inked(page, left + 150, page.Width), "no item values"));
             }
         }
 
@@ -207,27 +204,36 @@ namespace Oblafen.Tests
         }
     }
 
-    /// <summary>Prints each page onto a bitmap, with no printer.</summary>
-    internal sealed class PagePrinter : PrintController
+    /// <summary>
+    /// Prints each page onto a bitmap. Mono's PrintDocument.Print needs an installed printer even with
+    /// a custom PrintController, so this runs the document's own print events as Print does.
+    /// </summary>
+    internal sealed class PagePrinter : KeyDiagPrintDocument
     {
         public readonly System.Collections.Generic.List<Bitmap> Pages = new System.Collections.Generic.List<Bitmap>();
 
-        public override Graphics OnStartPage(PrintDocument document, PrintPageEventArgs e)
+        public void PrintPages(Size paper, int margin)
         {
-            var page = new Bitmap(e.PageBounds.Width, e.PageBounds.Height);
-            Pages.Add(page);
-            Graphics graphics = Graphics.FromImage(page);
-            graphics.Clear(Color.White);
-            return graphics;
-        }
-
-        public override void OnEndPage(PrintDocument document, PrintPageEventArgs e)
-        {
-            e.Graphics.Dispose();
+            var pageBounds = new Rectangle(Point.Empty, paper);
+            Rectangle marginBounds = Rectangle.Inflate(pageBounds, -margin, -margin);
+            OnBeginPrint(new PrintEventArgs());
+            PrintPageEventArgs page;
+            do
+            {
+                var bitmap = new Bitmap(paper.Width, paper.Height);
+                Pages.Add(bitmap);
+                using (Graphics graphics = Graphics.FromImage(bitmap))
+                {
+                    graphics.Clear(Color.White);
+                    page = new PrintPageEventArgs(graphics, marginBounds, pageBounds, null);
+                    OnPrintPage(page);
+                }
+            } while (page.HasMorePages);
+            OnEndPrint(new PrintEventArgs());
         }
 
         /// <summary>Whether anything dark was drawn between the two x positions.</summary>
-        public bool Inked(Bitmap page, int fromX, int toX)
+        public static bool Inked(Bitmap page, int fromX, int toX)
         {
             for (int x = fromX; x < Math.Min(toX, page.Width); x++)
                 for (int y = 0; y < page.Height; y++)
