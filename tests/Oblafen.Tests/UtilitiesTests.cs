@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Oblafen.Utilities;
@@ -71,6 +72,16 @@ namespace Oblafen.Tests
             Assert.Matches(@"^2026-03-0\d \d\d:06:07 [+-]\d\d:\d\d$", IsoFormat.Date(utc, IsoFormatStyle.Readable));
             Assert.Matches(@"^2026030\dT\d\d0607[+-]\d{4}$", IsoFormat.Date(utc, IsoFormatStyle.Standard));
             Assert.Matches(@"^2026030\dT\d\d0607\.089[+-]\d{4}$", IsoFormat.Date(utc, IsoFormatStyle.StandardMS));
+        }
+
+        [Fact]
+        public void ExtraSystemInformationReportsThisMachinesMemoryAndClockSpeed()
+        {
+            string memTotal = File.ReadLines("/proc/meminfo").First(line => line.StartsWith("MemTotal:"));
+            Assert.Equal(long.Parse(Regex.Match(memTotal, @"\d+").Value) * 1024, ExtraSystemInformation.GetPhysicalMemoryCapacity());
+
+            long clockSpeed = ExtraSystemInformation.GetProcessorCurrentClockSpeed();
+            Assert.True(File.ReadAllText("/proc/cpuinfo").Contains("cpu MHz") ? clockSpeed > 0 : clockSpeed >= 0);
         }
     }
 }
