@@ -37,7 +37,7 @@ namespace Oblafen.Licensing.KeyDiag
         {
             get
             {
-                string resource = resourceManager.GetString(key, CultureInfo.CurrentCulture);
+                string resource = resourceManager.GetString(key, CultureInfo.CurrentUICulture);
                 if (resource == null)
                 {
                     throw new KeyDiagException(OblafenExceptionSeverity.ERROR, 20, null, key);
@@ -50,7 +50,7 @@ namespace Oblafen.Licensing.KeyDiag
         {
             get
             {
-                return String.Format(CultureInfo.CurrentUICulture, resourceManager.GetString(key, CultureInfo.CurrentCulture), par);
+                return String.Format(CultureInfo.CurrentCulture, resourceManager.GetString(key, CultureInfo.CurrentUICulture), par);
             }
         }
 

@@ -94,9 +94,9 @@ namespace Oblafen.ManagementConsole
 				
 				// Configuration loader accepts the config file name and
 				// the config .xsd file name as its arguments. 
-				string executableDir = Directory.GetCurrentDirectory() + @"\";
-				// Both paths use the process's current working directory, so the XML and XSD must
-				// sit in whatever directory the tool is started from.
+				string executableDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\";
+				// Both paths use the folder of this executable, so the XML and XSD are found
+				// whatever directory the tool is started from.
 				_appConfig = new MCLayoutConfiguration(executableDir + CONFIGFILE_NAME, executableDir + CONFIGFILE_SCHEMA_NAME);
 				Assembly pluginAssemby = _appConfig.LoadModule(PLUGIN_NAME);
 
@@ -657,6 +657,14 @@ namespace Oblafen.ManagementConsole
 				if (aboutDlg != null)
 				{
 					aboutDlg.Close();
+				}
+			}
+			finally
+			{
+				// A modal dialog is not disposed by closing it, so it is released here.
+				if (aboutDlg != null)
+				{
+					aboutDlg.Dispose();
 				}
 			}
 		}

@@ -167,10 +167,10 @@ namespace Oblafen.ManagementConsole
         {
             get
             {
-                // GetString falls back from the current culture to its parents and then to the
+                // GetString falls back from the current UI culture to its parents and then to the
                 // neutral resources, and it returns null only when the key is found nowhere.
                 string resString = this._resourceManager.GetString(key
-                    , System.Globalization.CultureInfo.CurrentCulture);
+                    , System.Globalization.CultureInfo.CurrentUICulture);
 
                 if (resString == null)
                 {
@@ -199,11 +199,11 @@ namespace Oblafen.ManagementConsole
             {
                 // Unlike the single-key indexer, this one has no null check: a missing key gives
                 // string.Format a null format, which throws ArgumentNullException instead of the
-                // coded exception. The lookup uses CurrentCulture, but the number and date
-                // formatting uses CurrentUICulture. For example, the value "Saved {0} of {1}" with
+                // coded exception. The lookup uses CurrentUICulture, the display language, and the
+                // number and date formatting uses CurrentCulture. For example, the value "Saved {0} of {1}" with
                 // par 3 and 5 yields "Saved 3 of 5".
-                return string.Format(System.Globalization.CultureInfo.CurrentUICulture, this._resourceManager.GetString(key
-                    , System.Globalization.CultureInfo.CurrentCulture), par);
+                return string.Format(System.Globalization.CultureInfo.CurrentCulture, this._resourceManager.GetString(key
+                    , System.Globalization.CultureInfo.CurrentUICulture), par);
             }
         }
 

@@ -215,7 +215,7 @@ namespace Oblafen.ManagementConsole.ConfigLoader {
                     throw new ConsoleConfigException(OblafenExceptionSeverity.Warning,
                         7, null, moduleName);
                 }
-                pluginAssembly = Assembly.LoadFrom(pluginInfo.Location);
+                pluginAssembly = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, pluginInfo.Location));
             }
             catch (ConsoleConfigException) {
                 throw;

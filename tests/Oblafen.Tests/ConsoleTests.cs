@@ -1,7 +1,12 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
+using Oblafen.Licensing.KeyDiag;
+using Oblafen.ManagementConsole;
 using Xunit;
 
 namespace Oblafen.Tests
@@ -11,7 +16,7 @@ namespace Oblafen.Tests
         [Fact]
         public void StartShowsTheInstalledKeyHeaderAndEachProduct()
         {
-            using (var host = new ConsoleHost())
+            using (var host = new ConsoleHost(workingDir: Path.GetTempPath()))
             {
                 Form form = host.CreateMainForm();
                 var grids = ConsoleHost.Grids(ConsoleHost.Find(form, "Pnl_LicenseContainer"));
@@ -29,6 +34,31 @@ namespace Oblafen.Tests
                 var buttons = ConsoleHost.Find(form, "Pnl_ProductBtnContainer").Controls.OfType<Button>().ToList();
                 Assert.Equal(new[] { "Dispatch Server", "Field Agent", "Report Studio" }, buttons.Select(b => b.Text).OrderBy(t => t));
                 Assert.All(buttons, b => Assert.NotNull(b.Image));
+            }
+        }
+
+        [Fact]
+        public void ResourceStringsComeInTheDisplayLanguageWithNumbersInTheRegionalFormat()
+        {
+            CultureInfo display = Thread.CurrentThread.CurrentUICulture, regional = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                foreach (Type resource in new[] { typeof(MainForm).Assembly.GetType("Oblafen.ManagementConsole.Resource"),
+                                                  typeof(KeyDiagView).Assembly.GetType("Oblafen.Licensing.KeyDiag.Resource") })
+                {
+                    object manager = resource.GetProperty("ResManager").GetValue(null);
+                    PropertyInfo formatted = resource.GetProperty("Item", new[] { typeof(string), typeof(object[]) });
+                    string key = resource.Namespace == "Oblafen.ManagementConsole" ? "OblafenConsoleException005" : "RES_PRODUCT_ID";
+
+                    Assert.EndsWith(" 1,5", ((string)formatted.GetValue(manager, new object[] { key, new object[] { 1.5 } })).TrimEnd('.'));
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = display;
+                Thread.CurrentThread.CurrentCulture = regional;
             }
         }
 

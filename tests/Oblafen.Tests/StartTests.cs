@@ -107,14 +107,14 @@ namespace Oblafen.Tests
         [InlineData(true, "The configuration does not match the schema {0}\\AppConfig.xsd:", "ConsoleConfigException:8] ")]
         public void AppConfigErrorsEndInTheConsoleConfigMessageChain(bool brokenSchema, string message, string code)
         {
-            string dir = brokenSchema ? ConsoleHost.OutputDir : Path.Combine(Path.GetTempPath(), "oblafen-empty");
-            Directory.CreateDirectory(dir);
-            using (var host = new ConsoleHost(workingDir: dir))
+            string dir = ConsoleHost.OutputDir;
+            using (var host = new ConsoleHost())
             {
                 if (brokenSchema)
                 {
                     host.Replace("AppConfig.xml", File.ReadAllText(Path.Combine(dir, "AppConfig.xml")).Replace("maximized=\"0\"", "maximized=\"yes\""));
                 }
+                else host.Hide("AppConfig.xml");
 
                 RunMain();
                 ConsumeQuitMessage();
