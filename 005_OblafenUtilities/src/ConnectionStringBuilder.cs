@@ -63,7 +63,7 @@ namespace Oblafen.Utilities
 			foreach (string s in propertys)
 			{
 				if (s == "") { continue; }
-				string[] p = s.Split('=');
+				string[] p = s.Split(new char[] { '=' }, 2);
 				if (p.Length == 2)
 				{
 					CleanKey(ref p[0]);

@@ -7,25 +7,31 @@ namespace Oblafen.Utilities
         public static long GetPhysicalMemoryCapacity()
         {
             ObjectQuery winQuery = new ObjectQuery("select * from Win32_PhysicalMemory");
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(winQuery);
-            ulong totalPhysicalMemoryCapacity = 0;
-            foreach (ManagementObject item in searcher.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(winQuery))
+            using (ManagementObjectCollection items = searcher.Get())
             {
-                totalPhysicalMemoryCapacity += (ulong)item["Capacity"];
+                ulong totalPhysicalMemoryCapacity = 0;
+                foreach (ManagementObject item in items)
+                {
+                    totalPhysicalMemoryCapacity += (ulong)item["Capacity"];
+                }
+                return ((long)totalPhysicalMemoryCapacity);
             }
-            return ((long)totalPhysicalMemoryCapacity);
         }
 
         public static long GetProcessorCurrentClockSpeed()
         {
             ObjectQuery winQuery = new ObjectQuery("select * from Win32_Processor");
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(winQuery);
-            ulong totalCurrentClockSpeed = 0;
-            foreach (ManagementObject item in searcher.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(winQuery))
+            using (ManagementObjectCollection items = searcher.Get())
             {
-                totalCurrentClockSpeed += (uint)item["CurrentClockSpeed"];
+                ulong totalCurrentClockSpeed = 0;
+                foreach (ManagementObject item in items)
+                {
+                    totalCurrentClockSpeed += (uint)item["CurrentClockSpeed"];
+                }
+                return ((long)totalCurrentClockSpeed);
             }
-            return ((long)totalCurrentClockSpeed);
         }
     }
 }

@@ -40,7 +40,27 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectCollection : System.Collections.IEnumerable, IDisposable
+    {
+        private readonly IEnumerable<ManagementObject> objects;
+
+        internal ManagementObjectCollection(IEnumerable<ManagementObject> objects)
+        {
+            this.objects = objects;
+        }
+
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            return objects.GetEnumerator();
+        }
+
+        // The objects are read into memory: there is nothing to release.
+        public void Dispose()
+        {
+        }
+    }
+
+    public class ManagementObjectSearcher : IDisposable
     {
         private readonly ObjectQuery query;
 
@@ -49,17 +69,22 @@ namespace System.Management
             this.query = query;
         }
 
-        public IEnumerable<ManagementObject> Get()
+        public ManagementObjectCollection Get()
         {
             switch (query.QueryString.Trim().ToLowerInvariant())
             {
                 case "select * from win32_physicalmemory":
-                    return new[] { new ManagementObject("Capacity", PhysicalMemoryBytes()) };
+                    return new ManagementObjectCollection(new[] { new ManagementObject("Capacity", PhysicalMemoryBytes()) });
                 case "select * from win32_processor":
-                    return Processors();
+                    return new ManagementObjectCollection(Processors());
                 default:
                     throw new NotSupportedException("The WMI stand-in does not answer: " + query.QueryString);
             }
+        }
+
+        // The stand-in holds no handle: there is nothing to release.
+        public void Dispose()
+        {
         }
 
         // MemTotal in /proc/meminfo is in kB.

@@ -13,7 +13,7 @@ namespace Oblafen.Tests
         [Fact]
         public void ConnectionStringBuilderParsesPairsAndMasksPasswords()
         {
-            var builder = new ConnectionStringBuilder(" Server =db01; PWD=secret;timeout=;Password=two;");
+            var builder = new ConnectionStringBuilder(" Server =db01; PWD=secret==;timeout=;Password=two;");
 
             Assert.Equal(3, builder.Count);
             Assert.Equal("db01", builder["SERVER "]);
@@ -21,7 +21,7 @@ namespace Oblafen.Tests
             Assert.Contains("pwd=******;", masked);
             Assert.Contains("password=******;", masked);
             Assert.DoesNotContain("secret", masked);
-            Assert.Contains("pwd=secret;", builder.ToString(false));
+            Assert.Contains("pwd=secret==;", builder.ToString(false));
         }
 
         [Fact]
