@@ -289,7 +289,7 @@ namespace Oblafen.Licensing.KeyDiag
                 
                 if (!_isValidDocument)
                 {
-                    if (section.Attributes.Count > 0)
+                    if (section.Attributes["name"] != null)
                     {
                         throw new KeyDiagException(OblafenExceptionSeverity.Fatal,
                             (int)KeyDiagExceptions.XML_SCHEMA_NOT_MATCH, null, section.Attributes["name"].Value, _schemaErrors);

@@ -92,6 +92,8 @@ namespace Oblafen.Licensing.KeyDiag
                 if (_firstPage)
                 {
                     _firstPage = false;
+                    _itemMaxNameLength = 0;
+                    _itemMaxValueLength = 0;
                     CalcMaxLenghtForOutputStrings(ppea.Graphics, _userControls);
                     if (_itemMaxNameLength + _itemMaxValueLength + SPACEBRAKE > innerEffectivePageBounds.Width)
                     {
@@ -111,6 +113,13 @@ namespace Oblafen.Licensing.KeyDiag
                         DataGrid dg = (DataGrid) controls[_currentGridCtrlIndex];
                         if (_currentRowIndex == 0)
                         {
+                            // A grid that would begin below the page's end goes on the next page,
+                            // unless the page is still empty.
+                            if (positionY >= innerEffectivePageBounds.Height && positionY > innerEffectivePageBounds.Y)
+                            {
+                                ppea.HasMorePages = true;
+                                return;
+                            }
                             if ("Options" == dg.Name)
                             {
                                 positionY += _itemFont.GetHeight(gr); //Add a line.

@@ -436,8 +436,8 @@ namespace Oblafen.Licensing.KeyDiag
                 //
                 // Caption_ProductLicenseInfo
                 //
-                this.Caption_ProductList.AllowActive = false;
-                this.Caption_ProductList.AntiAlias = false;
+                this.Caption_ProductLicenseInfo.AllowActive = false;
+                this.Caption_ProductLicenseInfo.AntiAlias = false;
                 this.Caption_ProductLicenseInfo.Dock = System.Windows.Forms.DockStyle.Top;
                 this.Caption_ProductLicenseInfo.Name = "Caption_ProductLicenseInfo";
                 Caption_ProductLicenseInfo.Caption = Resource.ResManager["RES_OBLAFEN_LICENSE_KEY_TITLE"];
@@ -939,6 +939,12 @@ namespace Oblafen.Licensing.KeyDiag
             {
                 this.Controls.Remove(this.Pnl_MainLicenseUpdatePanel);
                 this.Pnl_ProductListContainer.Show();
+                // The splitter, caption and containers are made anew on each compare, so the old
+                // ones are disposed here; disposing a control also removes it from the panel.
+                while (this.Pnl_MainLicenseUpdatePanel.Controls.Count > 0)
+                {
+                    this.Pnl_MainLicenseUpdatePanel.Controls[0].Dispose();
+                }
                 this.Pnl_MainLicenseUpdatePanel.Controls.Clear();
 
             }//add and remove panel for update panel

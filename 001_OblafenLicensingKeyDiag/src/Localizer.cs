@@ -83,7 +83,10 @@ namespace Oblafen.Licensing.KeyDiag
                         );
               
                     localizedString = resMgr.GetString(keyDiagProduct.Name, CultureInfo.CurrentCulture);
-                    keyDiagProduct.Name = localizedString ;
+                    if (localizedString != null)
+                    {
+                        keyDiagProduct.Name = localizedString ;
+                    }
 
                     // Localize the productItems
                     LocalizeKeyConfigItems(keyDiagProduct.KeyDiagProductItems, resMgr); 
@@ -99,6 +102,7 @@ namespace Oblafen.Licensing.KeyDiag
                     {
                         LocalizeKeyOptionItems(productOptions, resMgr);
                     }
+                    resMgr.ReleaseAllResources();
                 }
             }
             catch (KeyDiagException)
@@ -111,7 +115,7 @@ namespace Oblafen.Licensing.KeyDiag
                     OblafenExceptionSeverity.Error,
                     28,
                     e,
-                    keyDiagProduct.ProductID
+                    keyDiagProduct == null ? null : (object)keyDiagProduct.ProductID
                     );
             }
         }

@@ -85,19 +85,20 @@ namespace Oblafen.Licensing.KeyDiag
                 xslTrans.Load(reader, null, null);
 
                 // create a XmlTextWriter that writes the output
-                XmlTextWriter writer = new XmlTextWriter(fileName, null);
+                using (XmlTextWriter writer = new XmlTextWriter(fileName, null))
+                {
+                    // Set a formatting property
+                    writer.Formatting = Formatting.Indented;
 
-                // Set a formatting property
-                writer.Formatting = Formatting.Indented;
+                    // Set identation
+                    writer.Indentation = 4;
 
-                // Set identation
-                writer.Indentation = 4;
+                    // Transform the nodes
+                    xslTrans.Transform(nav, null, writer, null);
 
-                // Transform the nodes
-                xslTrans.Transform(nav, null, writer, null);
-
-                writer.Flush();
-                writer.Close();
+                    writer.Flush();
+                    writer.Close();
+                }
             }
             catch (Exception ex)
             {

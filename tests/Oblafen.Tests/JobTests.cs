@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
@@ -99,6 +100,25 @@ namespace Oblafen.Tests
                 Assert.All(document.Pages, page => Assert.True(PagePrinter.Inked(page, left, left + 100), "no item names"));
                 Assert.All(document.Pages, page => Assert.True(PagePrinter.Inked(page, left + 150, page.Width), "no item values"));
             }
+
+            // Products of one item each: a product that would begin below the page's end goes on the next page.
+            var products = new System.Collections.Generic.List<Control>();
+            for (int i = 1; i <= 12; i++)
+            {
+                var table = new DataTable();
+                table.Columns.Add("ItemName");
+                table.Columns.Add("ItemValue");
+                table.Rows.Add("Maximum Users", i.ToString());
+                var product = new Panel();
+                product.Controls.Add(new DataGrid { CaptionText = "Product " + i, DataSource = table });
+                products.Add(product);
+            }
+            var run = new PagePrinter { Controls = products };
+
+            run.PrintPages(new Size(600, 500), 100);
+
+            Assert.True(run.Pages.Count > 3);
+            Assert.All(run.Pages, page => Assert.False(Enumerable.Range(400, 100).Any(y => Enumerable.Range(0, 600).Any(x => page.GetPixel(x, y).GetBrightness() < 0.5f)), "drawn in the bottom margin"));
         }
 
         [Fact]
