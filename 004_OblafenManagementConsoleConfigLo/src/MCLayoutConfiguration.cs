@@ -238,6 +238,8 @@ namespace Oblafen.ManagementConsole.ConfigLoader {
             System.IO.Stream schemaStream = null;
             System.IO.StreamReader schemaFile = null;
             try {
+                _isValidDocument = true;
+                _schemaErrors = null;
                 xmlreader = new XmlValidatingReader(new XmlTextReader(new System.IO.StringReader(section.OuterXml)));
                 xmlreader.ValidationType = ValidationType.Schema;
                 schemaFile = new System.IO.StreamReader(schemaName);
