@@ -945,7 +945,6 @@ namespace Oblafen.Licensing.KeyDiag
                 {
                     this.Pnl_MainLicenseUpdatePanel.Controls[0].Dispose();
                 }
-                this.Pnl_MainLicenseUpdatePanel.Controls.Clear();
 
             }//add and remove panel for update panel
 

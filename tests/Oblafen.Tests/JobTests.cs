@@ -118,7 +118,7 @@ namespace Oblafen.Tests
             run.PrintPages(new Size(600, 500), 100);
 
             Assert.True(run.Pages.Count > 3);
-            Assert.All(run.Pages, page => Assert.False(Enumerable.Range(400, 100).Any(y => Enumerable.Range(0, 600).Any(x => page.GetPixel(x, y).GetBrightness() < 0.5f)), "drawn in the bottom margin"));
+            Assert.All(run.Pages, page => Assert.False(PagePrinter.Inked(page, 0, page.Width, 400), "drawn in the bottom margin"));
         }
 
         [Fact]
@@ -252,11 +252,11 @@ namespace Oblafen.Tests
             OnEndPrint(new PrintEventArgs());
         }
 
-        /// <summary>Whether anything dark was drawn between the two x positions.</summary>
-        public static bool Inked(Bitmap page, int fromX, int toX)
+        /// <summary>Whether anything dark was drawn between the two x positions, below fromY.</summary>
+        public static bool Inked(Bitmap page, int fromX, int toX, int fromY = 0)
         {
             for (int x = fromX; x < Math.Min(toX, page.Width); x++)
-                for (int y = 0; y < page.Height; y++)
+                for (int y = fromY; y < page.Height; y++)
                     if (page.GetPixel(x, y).GetBrightness() < 0.5f) return true;
             return false;
         }
