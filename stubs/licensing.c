@@ -1,6 +1,6 @@
 /*
  * STAND-IN for the vendor's native licensing module, which can't be had here. It is not the
- * vendor's code: it is written from the interop library's DllImports (002_KeyDiagInterop/src/Module.cs)
+ * vendor's code: it is written from the interop library's DllImports (KeyDiagInterop/src/Module.cs)
  * and built by the build into libflviewer.so, libflser32.so and libFlic.so, the names under which
  * Mono finds flviewer.dll, flser32.dll and Flic.dll.
  *

@@ -1,5 +1,5 @@
 // Stand-in for WMI's System.Management, which these machines lack (Mono's throws NotImplementedException).
-// Not Microsoft's code: written from the calls in 005_OblafenUtilities/src/ExtraSystemInformation.cs, it
+// Not Microsoft's code: written from the calls in Oblafen.Utilities/src/ExtraSystemInformation.cs, it
 // answers the two queries made there from the machine itself (/proc/meminfo, /proc/cpuinfo) and no other.
 using System.Collections.Generic;
 using System.Globalization;
