@@ -58,7 +58,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception e)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Fatal, (int)KeyDiagExceptions.CREATING_CONFIGURATIONREADER, e);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptions.CREATING_CONFIGURATIONREADER, e);
             }
         }
         #endregion
@@ -140,7 +140,7 @@ namespace Oblafen.Licensing.KeyDiag
                 }
                 else
                 {
-                    throw new KeyDiagException(OblafenExceptionSeverity.Fatal, (int)KeyDiagExceptions.HEADER_CONFIG_FILE_NOT_FOUND, null, hdrConfigFileInfo.FullName);
+                    throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptions.HEADER_CONFIG_FILE_NOT_FOUND, null, hdrConfigFileInfo.FullName);
                 }
                 return headerConfigData;
             }
@@ -150,7 +150,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception e)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Fatal, (int)KeyDiagExceptions.LOADING_HEADER_INFORMATION, e);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptions.LOADING_HEADER_INFORMATION, e);
             }
 
         }
@@ -168,7 +168,7 @@ namespace Oblafen.Licensing.KeyDiag
 
                 if (!dirInfo.Exists)
                 {
-                    throw new KeyDiagException(OblafenExceptionSeverity.Fatal, (int)KeyDiagExceptions.PRODUCT_KEY_DIRECTORY_MISSING, null, confFilePath);
+                    throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptions.PRODUCT_KEY_DIRECTORY_MISSING, null, confFilePath);
                 }
 
                 FileInfo[] keyConfigFiles = dirInfo.GetFiles();
@@ -212,7 +212,7 @@ namespace Oblafen.Licensing.KeyDiag
                 }
                 catch (Exception e)
                 {
-                    throw new KeyDiagException(OblafenExceptionSeverity.Fatal, (int)KeyDiagExceptions.LOADING_PRODUCT_KEY_INFORMATION, e, keyConfigurationFileFullName);
+                    throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptions.LOADING_PRODUCT_KEY_INFORMATION, e, keyConfigurationFileFullName);
                 }
                 return productKeyDefinitions;
             }
@@ -223,7 +223,7 @@ namespace Oblafen.Licensing.KeyDiag
             catch (Exception e)
             {
 
-                throw new KeyDiagException(OblafenExceptionSeverity.Fatal, (int)KeyDiagExceptions.LOADING_PRODUCT_KEY_INFORMATION, e);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptions.LOADING_PRODUCT_KEY_INFORMATION, e);
             }
 
         }
@@ -239,7 +239,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             else
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Fatal, (int)KeyDiagExceptions.INVALID_HEADER_CONFIG_FILE, null, xmlConfigDoc.Name);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptions.INVALID_HEADER_CONFIG_FILE, null, xmlConfigDoc.Name);
             }
             return headerConfigurationNode;
         }
@@ -256,7 +256,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             else
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Fatal, (int)KeyDiagExceptions.INVALID_HEADER_CONFIG_FILE, null, xmlConfigDoc.Name);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptions.INVALID_HEADER_CONFIG_FILE, null, xmlConfigDoc.Name);
             }
             return productKeyDefinitionNode;
         }
@@ -291,12 +291,12 @@ namespace Oblafen.Licensing.KeyDiag
                 {
                     if (section.Attributes["name"] != null)
                     {
-                        throw new KeyDiagException(OblafenExceptionSeverity.Fatal,
+                        throw new KeyDiagException(OblafenExceptionSeverity.Failure,
                             (int)KeyDiagExceptions.XML_SCHEMA_NOT_MATCH, null, section.Attributes["name"].Value, _schemaErrors);
                     }
                     else
                     {
-                        throw new KeyDiagException(OblafenExceptionSeverity.Fatal,
+                        throw new KeyDiagException(OblafenExceptionSeverity.Failure,
                             (int)KeyDiagExceptions.XML_SCHEMA_NOT_MATCH, null, null, _schemaErrors);
                     }
                 }

@@ -67,7 +67,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception e)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Fatal, (int)KeyDiagExceptions.CREATING_GRID_OBJECT, e);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptions.CREATING_GRID_OBJECT, e);
             }
 
             return dataGridObject;
@@ -108,7 +108,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception e)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Fatal, (int)KeyDiagExceptions.CREATING_GRID_OBJECT, e);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptions.CREATING_GRID_OBJECT, e);
             }
 
             return dataGridObject;
@@ -141,7 +141,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception e)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Fatal, (int)KeyDiagExceptions.CREATING_GRID_OBJECT, e);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptions.CREATING_GRID_OBJECT, e);
             }
 
             return dataGridObject;
@@ -154,7 +154,7 @@ namespace Oblafen.Licensing.KeyDiag
             {
                 if (_parentControl == null)
                 {
-                    throw new KeyDiagException(OblafenExceptionSeverity.Fatal,
+                    throw new KeyDiagException(OblafenExceptionSeverity.Failure,
                         (int)KeyDiagExceptions.UTILITY_PROPERTY_UNINITIALIZED_EXCEPTION, null, this.GetType().ToString(), "_parentControl");
                 }
 
@@ -206,7 +206,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception e)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Fatal, (int)KeyDiagExceptions.CALCULATING_GRID_WIDTH, e);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptions.CALCULATING_GRID_WIDTH, e);
             }
 
         }
@@ -219,7 +219,7 @@ namespace Oblafen.Licensing.KeyDiag
             {
                 if (_parentControl == null)
                 {
-                    throw new KeyDiagException(OblafenExceptionSeverity.Fatal,
+                    throw new KeyDiagException(OblafenExceptionSeverity.Failure,
                         (int)KeyDiagExceptions.UTILITY_PROPERTY_UNINITIALIZED_EXCEPTION, null, this.GetType().ToString(), "_parentControl");
                 }
 
@@ -271,7 +271,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception e)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Fatal, (int)KeyDiagExceptions.CALCULATING_GRID_WIDTH, e);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptions.CALCULATING_GRID_WIDTH, e);
             }
         }
 
@@ -351,7 +351,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception e)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Fatal, (int)KeyDiagExceptions.CREATING_GRID_OBJECT, e);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptions.CREATING_GRID_OBJECT, e);
             }
             return dataGridObject;
 

@@ -196,7 +196,7 @@ namespace Oblafen.Licensing.KeyDiag
                 if (_userControls == null)
                 {
                     throw new KeyDiagException(
-                        OblafenExceptionSeverity.Error,
+                        OblafenExceptionSeverity.Failure,
                         35,
                         null
                         );

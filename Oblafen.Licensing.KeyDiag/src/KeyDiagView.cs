@@ -292,7 +292,7 @@ namespace Oblafen.Licensing.KeyDiag
             {
                 if (null == keyItemTable)
                 {
-                    throw new KeyDiagException(OblafenExceptionSeverity.Error, KeyDiagMessage.KeyDiagDisplayPosition, null);
+                    throw new KeyDiagException(OblafenExceptionSeverity.Failure, KeyDiagMessage.KeyDiagDisplayPosition, null);
                 }
 
                 dataTableToBind = new DataTable("LicenseData");
@@ -321,7 +321,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Error, KeyDiagMessage.KeyDiagDisplayPosition, ex);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, KeyDiagMessage.KeyDiagDisplayPosition, ex);
             }
             return dataTableToBind;
         }
@@ -987,7 +987,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {
-                Oblafen.Utilities.OblafenExceptionSeverity severity = Oblafen.Utilities.OblafenExceptionSeverity.Error;
+                Oblafen.Utilities.OblafenExceptionSeverity severity = Oblafen.Utilities.OblafenExceptionSeverity.Failure;
                 throw new KeyDiagException(severity, KeyDiagMessage.ProductButtonDisplayPosition, ex, userControl.Name);
             }
             return button;

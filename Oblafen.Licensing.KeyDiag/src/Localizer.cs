@@ -49,7 +49,7 @@ namespace Oblafen.Licensing.KeyDiag
             catch (Exception e)
             {
                 throw new KeyDiagException(
-                    OblafenExceptionSeverity.Error,
+                    OblafenExceptionSeverity.Failure,
                     27,
                     e
                     );
@@ -112,7 +112,7 @@ namespace Oblafen.Licensing.KeyDiag
             catch (Exception e)
             {
                 throw new KeyDiagException(
-                    OblafenExceptionSeverity.Error,
+                    OblafenExceptionSeverity.Failure,
                     28,
                     e,
                     keyDiagProduct == null ? null : (object)keyDiagProduct.ProductID
@@ -139,7 +139,7 @@ namespace Oblafen.Licensing.KeyDiag
                 catch (Exception e)
                 {
                     throw new KeyDiagException(
-                        OblafenExceptionSeverity.Error,
+                        OblafenExceptionSeverity.Failure,
                         29, 
                         e,
                         keyItem.Name
@@ -176,7 +176,7 @@ namespace Oblafen.Licensing.KeyDiag
                         catch (Exception e)
                         {
                             throw new KeyDiagException(
-                                OblafenExceptionSeverity.Error,
+                                OblafenExceptionSeverity.Failure,
                                 29,
                                 e,
                                 keyOptionItem.OptionName
@@ -191,7 +191,7 @@ namespace Oblafen.Licensing.KeyDiag
                 catch (Exception e)
                 {
                     throw new KeyDiagException(
-                        OblafenExceptionSeverity.Error,
+                        OblafenExceptionSeverity.Failure,
                         29,
                         e,
                         keyOption.Name
@@ -217,7 +217,7 @@ namespace Oblafen.Licensing.KeyDiag
                 catch (Exception e)
                 {
                     throw new KeyDiagException(
-                        OblafenExceptionSeverity.Error,
+                        OblafenExceptionSeverity.Failure,
                         29,
                         e,
                         keyEnum.EnumName

@@ -56,7 +56,7 @@ namespace Oblafen.Licensing.KeyDiag
                 if (keyHeaderConfigData == null)
                 {
                     throw new KeyDiagException(
-                                               OblafenExceptionSeverity.Error,
+                                               OblafenExceptionSeverity.Failure,
                                                (int)KeyDiagExceptionCode.KeyDiag_GeneralError,
                                                null);
                 }
@@ -69,7 +69,7 @@ namespace Oblafen.Licensing.KeyDiag
                 if (productKeyDefinitions == null)
                 {
                     throw new KeyDiagException(
-                                               OblafenExceptionSeverity.Error,
+                                               OblafenExceptionSeverity.Failure,
                                                (int)KeyDiagExceptionCode.KeyDiag_ProductConfigurationDefinitionsNotStored,
                                                null);
                 }
@@ -89,7 +89,7 @@ namespace Oblafen.Licensing.KeyDiag
             catch (Exception e)
             {
                 throw new KeyDiagException(
-                                            OblafenExceptionSeverity.Error,
+                                            OblafenExceptionSeverity.Failure,
                                             (int)KeyDiagExceptionCode.KeyDiag_KeyDisplayConstructionError,
                                             e);
             }
@@ -165,7 +165,7 @@ namespace Oblafen.Licensing.KeyDiag
                 if (keyConfigDir.Exists == false)
                 {
                     throw new KeyDiagException(
-                                                OblafenExceptionSeverity.Error,
+                                                OblafenExceptionSeverity.Failure,
                                                 (int)KeyDiagExceptionCode.KeyDiag_ConfigurationDirectoryNotfound,
                                                 null,
                                                 keyConfigFileFolder);
@@ -266,7 +266,7 @@ namespace Oblafen.Licensing.KeyDiag
                             if (productKeysLicenseInfo == null || productKeysLicenseInfo.Rows.Count == 0)
                             {
                                 throw new KeyDiagException(
-                                                            OblafenExceptionSeverity.Error,
+                                                            OblafenExceptionSeverity.Failure,
                                                             (int)KeyDiagExceptionCode.KeyDiag_LicenseConfigDisplayDefNotFound,
                                                             null,
                                                             myProdID);
@@ -329,7 +329,7 @@ namespace Oblafen.Licensing.KeyDiag
 						if (keyDiagLicenseTypeDispInfo == null)
 						{
 							throw new KeyDiagException(
-                                                        OblafenExceptionSeverity.Error,
+                                                        OblafenExceptionSeverity.Failure,
                                                         (int)KeyDiagExceptionCode.KeyDiag_LicenseDisplayInfoNotAdded,
                                                         null,
                                                         licenseType);
@@ -359,7 +359,7 @@ namespace Oblafen.Licensing.KeyDiag
             catch (Exception e)
             {
                 throw new KeyDiagException(
-                                        OblafenExceptionSeverity.Error,
+                                        OblafenExceptionSeverity.Failure,
                                         (int)KeyDiagExceptionCode.KeyDiag_LicenseConfigDisplayDefNotFound,
                                         e);
             }
@@ -420,7 +420,7 @@ namespace Oblafen.Licensing.KeyDiag
                 if (headerInformation == null || headerInformation.Rows.Count == 0)
                 {
                     throw new KeyDiagException(
-                                                OblafenExceptionSeverity.Error,
+                                                OblafenExceptionSeverity.Failure,
                                                 (int)KeyDiagExceptionCode.KeyDiag_LicenseTypeDisplayInfoNotFound,
                                                 null);
 
@@ -442,7 +442,7 @@ namespace Oblafen.Licensing.KeyDiag
             catch (Exception e)
             {
                 throw new KeyDiagException(
-                                            OblafenExceptionSeverity.Error,
+                                            OblafenExceptionSeverity.Failure,
                                             (int)KeyDiagExceptionCode.KeyDiag_GetLicenseTypeInfoError,
                                             e,
                                             licenseType);
@@ -474,7 +474,7 @@ namespace Oblafen.Licensing.KeyDiag
 			catch (Exception e)
 			{
 				throw new KeyDiagException(
-                                            OblafenExceptionSeverity.Error,
+                                            OblafenExceptionSeverity.Failure,
                                             (int)KeyDiagExceptionCode.KeyDiag_CreatingTableError,
                                             e);
 			}
@@ -520,7 +520,7 @@ namespace Oblafen.Licensing.KeyDiag
 			catch (Exception e)
 			{
 				throw new KeyDiagException(
-        							OblafenExceptionSeverity.Error,
+        							OblafenExceptionSeverity.Failure,
         							(int)KeyDiagExceptionCode.KeyDiag_LicenseTypeDisplayInfoNotFound,
                                     e);
 
@@ -636,7 +636,7 @@ namespace Oblafen.Licensing.KeyDiag
 
                         default:
                             throw new KeyDiagException(
-                                                       OblafenExceptionSeverity.Error,
+                                                       OblafenExceptionSeverity.Failure,
                                                        (int)KeyDiagExceptionCode.KeyDiag_LicenseConfigDataItemParseError,
                                                        null,
                                                        item.Name, item.ItemType);
@@ -656,7 +656,7 @@ namespace Oblafen.Licensing.KeyDiag
 			catch (Exception e)
 			{
 				throw new KeyDiagException(
-        							OblafenExceptionSeverity.Error,
+        							OblafenExceptionSeverity.Failure,
         							(int)KeyDiagExceptionCode.KeyDiag_ParsingConfigDataError,
                                     e);
 
@@ -769,7 +769,7 @@ namespace Oblafen.Licensing.KeyDiag
 			catch (Exception e)
 			{
 				throw new KeyDiagException(
-        							OblafenExceptionSeverity.Error,
+        							OblafenExceptionSeverity.Failure,
         							(int)KeyDiagExceptionCode.KeyDiag_ParsingConfigEnumItemsError,
                                     e);
 
@@ -847,7 +847,7 @@ namespace Oblafen.Licensing.KeyDiag
             catch (Exception e)
             {
                 throw new KeyDiagException(
-                                            OblafenExceptionSeverity.Error,
+                                            OblafenExceptionSeverity.Failure,
                                             (int)KeyDiagExceptionCode.KeyDiag_ConfigOptionsParsingError,
                                             e);
             }

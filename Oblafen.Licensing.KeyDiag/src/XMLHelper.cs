@@ -102,7 +102,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.ERROR, 33, ex);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, 33, ex);
             }
 
         }
@@ -191,7 +191,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.ERROR, 34, ex);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, 34, ex);
             }
         }
 

@@ -513,7 +513,7 @@ namespace Oblafen.ManagementConsole
 				// Wraps the failure with message number 4 and the config file name as its
 				// argument. Under Application.Run it reaches Application_ThreadException, which
 				// shows it and exits.
-				throw new OblafenConsoleException (OblafenExceptionSeverity.SEV_ERROR
+				throw new OblafenConsoleException (OblafenExceptionSeverity.Failure
 					, 4
 					, exc
 					, new object[]{ CONFIGFILE_NAME});
@@ -588,7 +588,7 @@ namespace Oblafen.ManagementConsole
 			{
 				// Message number 5 with the method name as its argument. The original error stays
 				// reachable as the inner exception.
-				throw new OblafenConsoleException (OblafenExceptionSeverity.SEV_ERROR
+				throw new OblafenConsoleException (OblafenExceptionSeverity.Failure
 					, 5
 					, invokeError
 					, new object[]{_methodInfo.Name});

@@ -178,7 +178,7 @@ namespace Oblafen.ManagementConsole
                     // entry; there is no inner exception because the lookup returned null without
                     // throwing.
                     throw new OblafenConsoleException(
-                      OblafenExceptionSeverity.Fatal, OblafenConsoleException.ErrorFailedToFindResource,
+                      OblafenExceptionSeverity.Failure, OblafenConsoleException.ErrorFailedToFindResource,
                       null, key);
                 }
 

@@ -161,13 +161,6 @@ namespace Oblafen.Utilities
         /// <summary>
         /// Failure
         /// </summary>
-        Failure,
-        /// <summary>
-        /// Other names of Failure used by the callers.
-        /// </summary>
-        Error = Failure,
-        ERROR = Failure,
-        Fatal = Failure,
-        SEV_ERROR = Failure
+        Failure
     };
 }
