@@ -197,7 +197,7 @@ namespace Oblafen.Licensing.KeyDiag
                 {
                     throw new KeyDiagException(
                         OblafenExceptionSeverity.Failure,
-                        35,
+                        KeyDiagException.ErrorPrintDocumentIsNotInitialized,
                         null
                         );
                 }

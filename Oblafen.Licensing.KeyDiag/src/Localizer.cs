@@ -50,7 +50,7 @@ namespace Oblafen.Licensing.KeyDiag
             {
                 throw new KeyDiagException(
                     OblafenExceptionSeverity.Failure,
-                    27,
+                    KeyDiagException.ErrorFailedToLocalizeLicenseHeader,
                     e
                     );
             }
@@ -113,7 +113,7 @@ namespace Oblafen.Licensing.KeyDiag
             {
                 throw new KeyDiagException(
                     OblafenExceptionSeverity.Failure,
-                    28,
+                    KeyDiagException.ErrorFailedToLocalizeProductLicense,
                     e,
                     keyDiagProduct == null ? null : (object)keyDiagProduct.ProductID
                     );
@@ -140,7 +140,7 @@ namespace Oblafen.Licensing.KeyDiag
                 {
                     throw new KeyDiagException(
                         OblafenExceptionSeverity.Failure,
-                        29, 
+                        KeyDiagException.ErrorFailedToLocalizeLicenseItem,
                         e,
                         keyItem.Name
                         );
@@ -177,7 +177,7 @@ namespace Oblafen.Licensing.KeyDiag
                         {
                             throw new KeyDiagException(
                                 OblafenExceptionSeverity.Failure,
-                                29,
+                                KeyDiagException.ErrorFailedToLocalizeLicenseItem,
                                 e,
                                 keyOptionItem.OptionName
                                 );
@@ -192,7 +192,7 @@ namespace Oblafen.Licensing.KeyDiag
                 {
                     throw new KeyDiagException(
                         OblafenExceptionSeverity.Failure,
-                        29,
+                        KeyDiagException.ErrorFailedToLocalizeLicenseItem,
                         e,
                         keyOption.Name
                         );
@@ -218,7 +218,7 @@ namespace Oblafen.Licensing.KeyDiag
                 {
                     throw new KeyDiagException(
                         OblafenExceptionSeverity.Failure,
-                        29,
+                        KeyDiagException.ErrorFailedToLocalizeLicenseItem,
                         e,
                         keyEnum.EnumName
                         );

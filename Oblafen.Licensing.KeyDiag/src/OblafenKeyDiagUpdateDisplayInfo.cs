@@ -54,7 +54,7 @@ namespace Oblafen.Licensing.KeyDiag
                 KeyDiagHeaderConfigData keyHeaderConfigData = configReader.HeaderConfigData;
                 if( keyHeaderConfigData == null )
                 {
-                    throw new KeyDiagException(OblafenExceptionSeverity.Failure, 5, null);
+                    throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptionCode.KeyDiag_GeneralError, null);
                 }
                 
                 Localizer.LocalizeKeyHeader(keyHeaderConfigData);
@@ -62,7 +62,7 @@ namespace Oblafen.Licensing.KeyDiag
                 Hashtable productKeyDefinitions = configReader.ProductKeyDefinitions;
                 if (productKeyDefinitions == null)
                 {
-                    throw new KeyDiagException(OblafenExceptionSeverity.Failure, 16, null);
+                    throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptionCode.KeyDiag_ProductConfigurationDefinitionsNotStored, null);
                 }
                 CreateKeyDiagLicenseUpdateDisplayInfo(keyHeaderConfigData, productKeyDefinitions);
             }
@@ -72,7 +72,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Failure, 30, ex);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptionCode.KeyDiag_KeyDisplayConstructionError, ex);
             }
 		}
 
@@ -124,7 +124,7 @@ namespace Oblafen.Licensing.KeyDiag
 
 				if( false == dir.Exists )
 				{
-                    throw new KeyDiagException(OblafenExceptionSeverity.Failure, 6, null, defDir);
+                    throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptionCode.KeyDiag_ConfigurationDirectoryNotfound, null, defDir);
 				}
                 FileInfo[] configFiles = dir.GetFiles();
 
@@ -212,7 +212,7 @@ namespace Oblafen.Licensing.KeyDiag
                             
                         if (productConfigItems == null || productConfigItems.Rows.Count == 0)
                         {
-                            throw new KeyDiagException(OblafenExceptionSeverity.Failure, 15, null, productID);
+                            throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptionCode.KeyDiag_LicenseConfigDisplayDefNotFound, null, productID);
                         }
                         KeyDiagEnumItem[] keyDiagEnumItems = product.KeyDiagEnumConfigItems;
                         if(keyDiagEnumItems != null)
@@ -268,7 +268,7 @@ namespace Oblafen.Licensing.KeyDiag
                     {
                         //This should not happen since the license header data was get created for this license type
                         //before we got info about this product. Hence there must be header info available before hand
-                        throw new KeyDiagException(OblafenExceptionSeverity.Failure, 32, null, licenseType);
+                        throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptionCode.KeyDiag_LicenseDisplayInfoNotAdded, null, licenseType);
                     }
                     productDataGridObjectMap =  licenseTypeDisplayInfoObj.ProductLicenseDisplayData;
                     if(productDataGridObjectMap == null)
@@ -290,7 +290,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Failure, 15, ex);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptionCode.KeyDiag_LicenseConfigDisplayDefNotFound, ex);
             }
         }
 
@@ -324,7 +324,7 @@ namespace Oblafen.Licensing.KeyDiag
 					
                 if( null == licenseTypeHeader ||  licenseTypeHeader.Rows.Count == 0)
                 {
-                    throw new KeyDiagException(OblafenExceptionSeverity.Failure, 14, null);						
+                    throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptionCode.KeyDiag_LicenseTypeDisplayInfoNotFound, null);						
                 }
 
                 keyDisplayInfoObj = new KeyDiagLicenseTypeDisplayInfo();
@@ -337,7 +337,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Failure, 31, ex, licenseType);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptionCode.KeyDiag_GetLicenseTypeInfoError, ex, licenseType);
             }	
         }
 
@@ -358,7 +358,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Failure, 25, ex);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptionCode.KeyDiag_CreatingTableError, ex);
             }
             return productConfigItems; 
         }
@@ -386,7 +386,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Failure, 14, ex);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptionCode.KeyDiag_LicenseTypeDisplayInfoNotFound, ex);
             }	
             return keydiagTable;
         }
@@ -479,7 +479,7 @@ namespace Oblafen.Licensing.KeyDiag
                         
                     default:
                     {
-                        throw new KeyDiagException(OblafenExceptionSeverity.Failure, 10, null, keyDiagConfigItem.Name, keyDiagConfigItem.ItemType);
+                        throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptionCode.KeyDiag_LicenseConfigDataItemParseError, null, keyDiagConfigItem.Name, keyDiagConfigItem.ItemType);
                     }
 
                     }
@@ -496,7 +496,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Failure, 11, ex);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptionCode.KeyDiag_ParsingConfigDataError, ex);
             }
             return parsedConfigData;
         }
@@ -582,7 +582,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Failure, 12, ex);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptionCode.KeyDiag_ParsingConfigEnumItemsError, ex);
             }
             return parsedEnumItems;
         }
@@ -651,7 +651,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {		        
-                throw new KeyDiagException(OblafenExceptionSeverity.Failure, 13, ex);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, (int)KeyDiagExceptionCode.KeyDiag_ConfigOptionsParsingError, ex);
             }
             return optionConfig;
         }

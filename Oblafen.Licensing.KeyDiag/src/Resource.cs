@@ -40,7 +40,7 @@ namespace Oblafen.Licensing.KeyDiag
                 string resource = resourceManager.GetString(key, CultureInfo.CurrentUICulture);
                 if (resource == null)
                 {
-                    throw new KeyDiagException(OblafenExceptionSeverity.Failure, 20, null, key);
+                    throw new KeyDiagException(OblafenExceptionSeverity.Failure, KeyDiagException.ErrorFailedToFindResource, null, key);
                 }
                 return resource;
             }

@@ -38,7 +38,7 @@ namespace Oblafen.Licensing.KeyDiag
 			}
 			else
 			{
-				throw new KeyDiagException(OblafenExceptionSeverity.Failure, 21, null, "GetFontHeightInPixels", "controlObj");
+				throw new KeyDiagException(OblafenExceptionSeverity.Failure, KeyDiagException.ErrorInvalidArgument, null, "GetFontHeightInPixels", "controlObj");
 			}
 
 			return result;
@@ -58,7 +58,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Failure, 26, ex, "GetCurrentAssemblyPath");
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, KeyDiagException.ErrorUtilityMethodFailure, ex, "GetCurrentAssemblyPath");
             }
             return currentAssemblyPath;
         }

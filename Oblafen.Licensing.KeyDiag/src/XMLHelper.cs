@@ -102,7 +102,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Failure, 33, ex);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, KeyDiagException.ErrorFailedToTransformIntoHtml, ex);
             }
 
         }
@@ -191,7 +191,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {
-                throw new KeyDiagException(OblafenExceptionSeverity.Failure, 34, ex);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, KeyDiagException.ErrorFailedToBuildXmlDocumentFromGrid, ex);
             }
         }
 

@@ -202,7 +202,7 @@ namespace Oblafen.ManagementConsole.ConfigLoader {
             }
             catch (Exception ex) {
                 throw new ConsoleConfigException(OblafenExceptionSeverity.Warning,
-                    3, ex);
+                    ConsoleConfigException.ErrorFailedToInstantiateMCLayoutConfig, ex);
             }
         }
 
@@ -213,7 +213,7 @@ namespace Oblafen.ManagementConsole.ConfigLoader {
                 pluginInfo = (IPluginConfigInfo)_appConfigCache[moduleName];
                 if (pluginInfo == null)    {
                     throw new ConsoleConfigException(OblafenExceptionSeverity.Warning,
-                        7, null, moduleName);
+                        ConsoleConfigException.ErrorPluginConfigInfoNotFound, null, moduleName);
                 }
                 pluginAssembly = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, pluginInfo.Location));
             }
@@ -222,7 +222,7 @@ namespace Oblafen.ManagementConsole.ConfigLoader {
             }
             catch (Exception ex) {
                 throw new ConsoleConfigException(OblafenExceptionSeverity.Warning,
-                    11, ex, moduleName);
+                    ConsoleConfigException.ErrorFailedToLoadModule, ex, moduleName);
             }
             return pluginAssembly;
         }
@@ -248,7 +248,7 @@ namespace Oblafen.ManagementConsole.ConfigLoader {
                 while (xmlreader.Read()) {}
                 if (!_isValidDocument)
                     throw new ConsoleConfigException(OblafenExceptionSeverity.Warning,
-                        8, null, schemaName, _schemaErrors);
+                        ConsoleConfigException.ErrorFailedToValidateXmlSchema, null, schemaName, _schemaErrors);
             }
             finally {
                 if (xmlreader != null)
@@ -281,7 +281,7 @@ namespace Oblafen.ManagementConsole.ConfigLoader {
             }
             catch (Exception ex) {
                 throw new ConsoleConfigException(OblafenExceptionSeverity.Warning,
-                    10, ex, _configFileName);
+                    ConsoleConfigException.ErrorFailedToSaveFormSettings, ex, _configFileName);
             }
         }
 
@@ -291,7 +291,7 @@ namespace Oblafen.ManagementConsole.ConfigLoader {
             try {
                 if (configFilePath == null || configFileSchema == null ) {
                     throw new ConsoleConfigException(OblafenExceptionSeverity.Warning,
-                        5, null);
+                        ConsoleConfigException.ErrorConfigLoaderArgumentsCannotBeNull, null);
                 }
 
                 fileInfo = new FileInfo(configFilePath);
@@ -308,7 +308,7 @@ namespace Oblafen.ManagementConsole.ConfigLoader {
                             this.ValidateSchema(node, configFileSchema);
                         else
                             throw new ConsoleConfigException(OblafenExceptionSeverity.Warning,
-                                 6, null, configFilePath);
+                                 ConsoleConfigException.ErrorFailedToFindRootElement, null, configFilePath);
                             
                         appConfigData = (ApplicationConfiguration)serializer.Deserialize(new StringReader(node.OuterXml));
                         _appConfigCache.Clear();
@@ -319,14 +319,14 @@ namespace Oblafen.ManagementConsole.ConfigLoader {
                 }
                 else
 					throw new ConsoleConfigException(OblafenExceptionSeverity.Warning,
-						4, null, configFilePath);
+						ConsoleConfigException.ErrorConfigLoaderFailedToFindFile, null, configFilePath);
             }
             catch (ConsoleConfigException) {
                 throw;
             }
             catch (Exception ex) {
                 throw new ConsoleConfigException(OblafenExceptionSeverity.Warning,
-                    9, ex, configFilePath);
+                    ConsoleConfigException.ErrorFailedToGetAppConfigurationData, ex, configFilePath);
             }
             return appConfigData;
         }

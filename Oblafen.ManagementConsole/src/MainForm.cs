@@ -510,11 +510,11 @@ namespace Oblafen.ManagementConsole
 			}
 			catch(Exception exc) 
 			{
-				// Wraps the failure with message number 4 and the config file name as its
-				// argument. Under Application.Run it reaches Application_ThreadException, which
+				// Wraps the failure with ErrorFailedToSaveFormSettings and the config file name as
+				// its argument. Under Application.Run it reaches Application_ThreadException, which
 				// shows it and exits.
 				throw new OblafenConsoleException (OblafenExceptionSeverity.Failure
-					, 4
+					, OblafenConsoleException.ErrorFailedToSaveFormSettings
 					, exc
 					, new object[]{ CONFIGFILE_NAME});
 			}
@@ -586,10 +586,10 @@ namespace Oblafen.ManagementConsole
 			}
 			catch (Exception invokeError)
 			{
-				// Message number 5 with the method name as its argument. The original error stays
-				// reachable as the inner exception.
+				// ErrorFailedToInvokeMethodInPlugin with the method name as its argument. The
+				// original error stays reachable as the inner exception.
 				throw new OblafenConsoleException (OblafenExceptionSeverity.Failure
-					, 5
+					, OblafenConsoleException.ErrorFailedToInvokeMethodInPlugin
 					, invokeError
 					, new object[]{_methodInfo.Name});
 			}

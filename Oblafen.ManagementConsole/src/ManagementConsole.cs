@@ -4,7 +4,7 @@
  * and arguments through the shared formatter, then stores the severity and code. The Resource
  * instance is created once, is reached through ResManager, and reads strings from the assembly's
  * resource set. When a string key is missing, the single-key indexer throws the coded exception
- * with code 6.
+ * with ErrorFailedToFindResource.
  */
 using System;
 using System.IO;
@@ -106,8 +106,8 @@ namespace Oblafen.ManagementConsole
         {
             // ErrMsg is static because it must run inside the base-constructor call, before any
             // instance exists, so the module name and type are fixed here rather than taken from
-            // the instance. For example, code 6 with args {"SaveMenu"} passes that key through for
-            // insertion into the message; args may be null or empty.
+            // the instance. For example, ErrorFailedToFindResource with args {"SaveMenu"} passes
+            // that key through for insertion into the message; args may be null or empty.
             return OblafenException.FormatErrorString(
                 "Oblafen.ManagementConsole.ManagementConsole",
                 typeof(OblafenConsoleException),
