@@ -8,13 +8,7 @@
 namespace Oblafen.Licensing.KeyDiag
 {
     using System;
-    using System.Drawing.Design;
-    using System.Drawing.Text;
-    using System.Media;
-    using System.Resources;
     using System.Runtime.Serialization;
-    using System.Security.Principal;
-    using System.Windows.Forms;
     using Oblafen.Utilities;
 
     [Serializable]
@@ -40,31 +34,27 @@ namespace Oblafen.Licensing.KeyDiag
         public const int ErrorFailedToCreateKeyDiagHeaderDisplayInfo = 14;
         public const int ErrorFailedToCreateProductKeyDisplayInfo = 15;
         public const int ErrorFailedToReadLicenseInfoForAnyProduct = 16;
-        public const int ErrorMemeberVariableNotInitialized = 17;
-        /// <summary>
-        /// Hex and decimal literals are mixed, but the sequence stays unbroken: 0x12 is 18, right
-        /// after 17, and the last code, 0x25, is 37.
-        /// </summary>
-        public const int ErrorFailedToCalculateGridWidth = 0x12;
-        public const int ErrorFailedToCreateGridObject = 0x13;
+        public const int ErrorMemberVariableNotInitialized = 17;
+        public const int ErrorFailedToCalculateGridWidth = 18;
+        public const int ErrorFailedToCreateGridObject = 19;
         public const int ErrorFailedToFindResource = 20;
-        public const int ErrorInvalidArgument = 0x15;
-        public const int ErrorFailedToCreateProductButton = 0x16;
-        public const int ErrorFailedToPrintLicenseReport = 0x17;
-        public const int ErrorFailedToSaveLicenseReport = 0x18;
-        public const int ErrorFailedToGetTableForLicenseWithNoConfiguration = 0x19;
-        public const int ErrorUtilityMethodFailure = 0x1a;
-        public const int ErrorFailedToLocalizeLicenseHeader = 0x1b;
-        public const int ErrorFailedToLocalizeProductLicense = 0x1c;
-        public const int ErrorFailedToLocalizeLicenseItem = 0x1d;
+        public const int ErrorInvalidArgument = 21;
+        public const int ErrorFailedToCreateProductButton = 22;
+        public const int ErrorFailedToPrintLicenseReport = 23;
+        public const int ErrorFailedToSaveLicenseReport = 24;
+        public const int ErrorFailedToGetTableForLicenseWithNoConfiguration = 25;
+        public const int ErrorUtilityMethodFailure = 26;
+        public const int ErrorFailedToLocalizeLicenseHeader = 27;
+        public const int ErrorFailedToLocalizeProductLicense = 28;
+        public const int ErrorFailedToLocalizeLicenseItem = 29;
         public const int ErrorFailedToInstantiateKeyDiagDisplayInfo = 30;
-        public const int ErrorFailedToCacheLicenseType = 0x1f;
-        public const int ErrorFailedToGetLicenseTypeFromCache = 0x20;
-        public const int ErrorFailedToTransformIntoHtml = 0x21;
-        public const int ErrorFailedToBuildXmlDocumentFromGrid = 0x22;
-        public const int ErrorPrintDocumentIsNotInitialized = 0x23;
-        public const int ErrorFailedNoLicenseKey = 0x24;
-        public const int ErrorFailedLicenseService = 0x25;
+        public const int ErrorFailedToCacheLicenseType = 31;
+        public const int ErrorFailedToGetLicenseTypeFromCache = 32;
+        public const int ErrorFailedToTransformIntoHtml = 33;
+        public const int ErrorFailedToBuildXmlDocumentFromGrid = 34;
+        public const int ErrorPrintDocumentIsNotInitialized = 35;
+        public const int ErrorFailedNoLicenseKey = 36;
+        public const int ErrorFailedLicenseService = 37;
 
         public KeyDiagException()
         {
@@ -118,7 +108,7 @@ namespace Oblafen.Licensing.KeyDiag
         PRODUCT_KEY_DIRECTORY_MISSING = KeyDiagException.ErrorFailedToFindFolder,
         LOADING_PRODUCT_KEY_INFORMATION = KeyDiagException.ErrorFailedToReadProductKeyDefinition,
         XML_SCHEMA_NOT_MATCH = KeyDiagException.ErrorFailedToValidateXmlSchema,
-        UTILITY_PROPERTY_UNINITIALIZED_EXCEPTION = KeyDiagException.ErrorMemeberVariableNotInitialized,
+        UTILITY_PROPERTY_UNINITIALIZED_EXCEPTION = KeyDiagException.ErrorMemberVariableNotInitialized,
         CALCULATING_GRID_WIDTH = KeyDiagException.ErrorFailedToCalculateGridWidth,
         CREATING_GRID_OBJECT = KeyDiagException.ErrorFailedToCreateGridObject
     }
