@@ -5,15 +5,15 @@ internal class Module
 {
     [SuppressUnmanagedCodeSecurityAttribute]
     [DllImport("flviewer.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true, ExactSpelling = true, PreserveSig = true)]
-    public static unsafe extern int CCFlicViewerQuickProductGetMask(int p0, sbyte * p1, int p2);
+    public static unsafe extern int CCFlicViewerQuickProductGetMask(int productId, sbyte * mask, int size);
 
     [SuppressUnmanagedCodeSecurityAttribute]
     [DllImport("flser32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true, ExactSpelling = true, PreserveSig = true)]
-    public static unsafe extern int CCFlicSWProductGetMask(int p0, sbyte * p1, int p2);
+    public static unsafe extern int CCFlicSWProductGetMask(int productId, sbyte * mask, int size);
 
     [SuppressUnmanagedCodeSecurityAttribute]
     [DllImport("flquickh.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true, ExactSpelling = true, PreserveSig = true)]
-    public static unsafe extern int CCFlicQuickGetHeader(sbyte * p0);
+    public static unsafe extern int CCFlicQuickGetHeader(sbyte * header);
 
     [SuppressUnmanagedCodeSecurityAttribute]
     [DllImport("Flic.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true, ExactSpelling = true, PreserveSig = true)]
@@ -21,7 +21,6 @@ internal class Module
 
     public static int main()
     {
-        int f = 0;
         return 0;
     }
 }

@@ -24,7 +24,7 @@ namespace Oblafen.Licensing.KeyDiag
         private const string HEADER_CONFIG_SCHEMA = @"hdrcfg.xsd";
         private const string PRODUCT_CONFIG_SCHEMA = @"pkdcfg.xsd";
 
-        private static ConfigReader KeyDiagConfigReader = null;
+        private static ConfigReader _configReader = null;
 
         private Hashtable _productKeyDefinitions = null;
 
@@ -46,11 +46,11 @@ namespace Oblafen.Licensing.KeyDiag
         {
             try
             {
-                if (KeyDiagConfigReader == null)
+                if (_configReader == null)
                 {
-                    KeyDiagConfigReader = new ConfigReader();
+                    _configReader = new ConfigReader();
                 }
-                return KeyDiagConfigReader;
+                return _configReader;
             }
             catch (KeyDiagException)
             {

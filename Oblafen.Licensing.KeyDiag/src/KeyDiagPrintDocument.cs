@@ -94,7 +94,7 @@ namespace Oblafen.Licensing.KeyDiag
                     _firstPage = false;
                     _itemMaxNameLength = 0;
                     _itemMaxValueLength = 0;
-                    CalcMaxLenghtForOutputStrings(ppea.Graphics, _userControls);
+                    CalcMaxLengthForOutputStrings(ppea.Graphics, _userControls);
                     if (_itemMaxNameLength + _itemMaxValueLength + SPACEBRAKE > innerEffectivePageBounds.Width)
                     {
                         _itemMaxNameLength = innerEffectivePageBounds.Width - (_itemMaxValueLength + SPACEBRAKE);
@@ -252,7 +252,7 @@ namespace Oblafen.Licensing.KeyDiag
         /// Output from Actual Control Object i.e 'KeyDiagProductDisplay'
         /// </summary>
         /// <param name="graphicsObj">GraphicsObject which is need to print in Print Page</param>
-        private void CalcMaxLenghtForOutputStrings(Graphics graphicsObj, ICollection keyDiagControls)
+        private void CalcMaxLengthForOutputStrings(Graphics graphicsObj, ICollection keyDiagControls)
         {
             foreach (Control parentControl in keyDiagControls)
             {

@@ -145,7 +145,7 @@ namespace Oblafen.Licensing.KeyDiag
                                 }
                             }
 
-                            DataGrid grid = helper.GetDataGridObject((string)productDisplay.ProductName, gridWidth, maxDataGridWidth);
+                            DataGrid grid = helper.GetDataGridObject(productDisplay.ProductName, gridWidth, maxDataGridWidth);
                             grid.SetDataBinding(tableToBindForProduct, "");
                             grid.Location = new System.Drawing.Point(0, 0);
                             
@@ -373,7 +373,7 @@ namespace Oblafen.Licensing.KeyDiag
         {
             try
             {
-                _defaultFont = new Font(Resource.ResManager["RES_FONT_NAME_DEFAULT"], 10);
+                _defaultFont = new Font(Resource.ResManager["RES_FONT_NAME_DEFAULT"], Constants.FONT_SIZE_DEFAULT);
 
                 this._licenseControlsCache = new ArrayList();
                 this._licenseByTypeUICache = new Hashtable();
@@ -829,7 +829,7 @@ namespace Oblafen.Licensing.KeyDiag
                                     }
                                 }
 
-                                DataGrid grid = helper.GetDataGridObject((string)productDisplay.ProductName, gridWidth, maxDataGridWidth);
+                                DataGrid grid = helper.GetDataGridObject(productDisplay.ProductName, gridWidth, maxDataGridWidth);
                                 grid.SetDataBinding(tableToBindForProduct, "");
                                 grid.Location = new System.Drawing.Point(0, 0);
                                 grid.CaptionForeColor = System.Drawing.Color.FromArgb(255, 0, 0);
@@ -987,8 +987,7 @@ namespace Oblafen.Licensing.KeyDiag
             }
             catch (Exception ex)
             {
-                Oblafen.Utilities.OblafenExceptionSeverity severity = Oblafen.Utilities.OblafenExceptionSeverity.Failure;
-                throw new KeyDiagException(severity, KeyDiagMessage.ProductButtonDisplayPosition, ex, userControl.Name);
+                throw new KeyDiagException(OblafenExceptionSeverity.Failure, KeyDiagMessage.ProductButtonDisplayPosition, ex, userControl.Name);
             }
             return button;
         }

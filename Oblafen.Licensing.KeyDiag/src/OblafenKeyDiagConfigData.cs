@@ -148,14 +148,14 @@ namespace Oblafen.Licensing.KeyDiag
             get{return _offset;}
             set{_offset = value;}
         }
-        private float _multiplier = 1;
+        private float _multiplier = Constants.DEFAULT_MULTIPLIER;
         [XmlAttribute("multiplier")]
         public float Multiplier
         {
             get{return _multiplier;}
             set{_multiplier = value;}
         }
-        private int _unlimited = -1;
+        private int _unlimited = Constants.DEFAULT_UNLIMITED;
         [XmlAttribute("unlimited")]
         public int Unlimited
         {

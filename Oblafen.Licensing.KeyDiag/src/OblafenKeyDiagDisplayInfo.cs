@@ -372,9 +372,7 @@ namespace Oblafen.Licensing.KeyDiag
         /// </summary>
         private int GetLicenseType(byte[] keyInfoBuffer)
         {
-            int licenseType  = Convert.ToByte(keyInfoBuffer[1]);
-
-            return licenseType;
+            return keyInfoBuffer[1];
 
         }// GetLicenseType(byte[] keyInfoBuffer)
  
@@ -579,7 +577,7 @@ namespace Oblafen.Licensing.KeyDiag
 									break;
 							}
 
-							if (item.Unlimited != -1 && (int)intValue == item.Unlimited)
+							if (item.Unlimited != Constants.DEFAULT_UNLIMITED && (int)intValue == item.Unlimited)
 							{
 								keyValue = Resource.ResManager["RES_LICENSE_UNLIMITED"];
 							}
@@ -677,7 +675,7 @@ namespace Oblafen.Licensing.KeyDiag
 
 			if (configItem.Multiplier < 1)
 			{
-				retValue = ((float)keyValue * (float)configItem.Multiplier).ToString();
+				retValue = (keyValue * configItem.Multiplier).ToString();
 			} 
 			else
 			{
@@ -810,7 +808,7 @@ namespace Oblafen.Licensing.KeyDiag
 
                 foreach (KeyDiagOptionItem option in options.OptionItems)
                 {
-                    int keyOffset = (option.BitOffset);
+                    int keyOffset = option.BitOffset;
                                         
                     int byteOffset = keyOffset / 8;
                     int bitOffset = keyOffset % 8;

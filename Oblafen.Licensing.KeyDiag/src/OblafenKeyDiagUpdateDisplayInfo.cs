@@ -296,8 +296,7 @@ namespace Oblafen.Licensing.KeyDiag
 
         private int GetLicenseType(byte[] keyInfoBuffer)
         {
-            int licenseType = Convert.ToByte(keyInfoBuffer[1]);
-            return licenseType;
+            return keyInfoBuffer[1];
         }
 
         private void GetLicenseTypeInfoAndStoreInCache(KeyDiagHeaderConfigData keyHeaderConfigData, int licenseType, byte[] keyInfoBuffer)
@@ -429,7 +428,7 @@ namespace Oblafen.Licensing.KeyDiag
                                 break;
                         }
 
-                        if ((keyDiagConfigItem.Unlimited != -1) && ((int)keyValue == keyDiagConfigItem.Unlimited))
+                        if ((keyDiagConfigItem.Unlimited != Constants.DEFAULT_UNLIMITED) && ((int)keyValue == keyDiagConfigItem.Unlimited))
                         {
                             configValue = Resource.ResManager["RES_LICENSE_UNLIMITED"];
                         }
@@ -507,7 +506,7 @@ namespace Oblafen.Licensing.KeyDiag
 
             if (configItem.Multiplier < 1)
             {
-                returnValue = ((float)keyValue * configItem.Multiplier).ToString();
+                returnValue = (keyValue * configItem.Multiplier).ToString();
             }
             else
             {
@@ -609,7 +608,7 @@ namespace Oblafen.Licensing.KeyDiag
                 foreach( KeyDiagOptionItem option in options.OptionItems)
                 {
                     int bitOffset   = option.BitOffset;
-                    int offset          = (int)bitOffset/8;
+                    int offset          = bitOffset/8;
                     int bitNumber       = bitOffset%8;
 
                     byte retrievedByte = keyInfoBuffer[headerOffset+ options.Offset + offset];
@@ -658,7 +657,7 @@ namespace Oblafen.Licensing.KeyDiag
 
         private int IsFileNameValidType(FileInfo fileInfo, string configurationPath)
         {
-            int readCSKeyConfigFile = 0;
+            int productIdentifier = 0;
             // See if it is an XML file extension type and if the name is just the product id
             if (".XML" == fileInfo.Extension.ToUpper(System.Globalization.CultureInfo.InvariantCulture))
 			{
@@ -666,25 +665,25 @@ namespace Oblafen.Licensing.KeyDiag
                 fileName.Trim();
                 try
                 {
-                    readCSKeyConfigFile = Convert.ToInt16(fileName);
+                    productIdentifier = Convert.ToInt16(fileName);
                 }
                 catch (ArgumentException)
                 {
-                    readCSKeyConfigFile = 0;
+                    productIdentifier = 0;
                 }
                 catch (FormatException)
                 {
-                    readCSKeyConfigFile = 0;
+                    productIdentifier = 0;
                 }
                 catch (OverflowException)
                 {
-                    readCSKeyConfigFile = 0;
+                    productIdentifier = 0;
                 }
             }
             // we do a param search of all the .xml files lets filter to only the ones with the naming convention #####.xml. We
             // shouldnt error out if there are bad files
             
-            return readCSKeyConfigFile;
+            return productIdentifier;
         }
 
 	}

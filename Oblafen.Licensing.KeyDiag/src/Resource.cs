@@ -56,8 +56,7 @@ namespace Oblafen.Licensing.KeyDiag
 
         public Stream GetStream(string name)
         {
-            Stream s = Assembly.GetExecutingAssembly().GetManifestResourceStream(name);
-            return s;
+            return Assembly.GetExecutingAssembly().GetManifestResourceStream(name);
         }
     }
 }

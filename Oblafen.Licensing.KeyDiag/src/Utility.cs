@@ -50,9 +50,9 @@ namespace Oblafen.Licensing.KeyDiag
             try
             {
                 // Get the Assembly implementing this interface
-                DirectoryInfo webConfigFileInfo = new DirectoryInfo(System.Reflection.Assembly.GetExecutingAssembly().Location);
+                DirectoryInfo assemblyFileInfo = new DirectoryInfo(System.Reflection.Assembly.GetExecutingAssembly().Location);
 
-                currentAssemblyPath = webConfigFileInfo.Parent.FullName;
+                currentAssemblyPath = assemblyFileInfo.Parent.FullName;
 
 
             }

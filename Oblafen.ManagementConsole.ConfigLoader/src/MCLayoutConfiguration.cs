@@ -5,7 +5,6 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Reflection;
 using System.Collections;
-using System.Globalization;
 using Oblafen.Utilities;
 
 namespace Oblafen.ManagementConsole.ConfigLoader {
@@ -235,7 +234,6 @@ namespace Oblafen.ManagementConsole.ConfigLoader {
 
         private void ValidateSchema(XmlNode section, string schemaName) {
             XmlValidatingReader xmlreader = null;
-            System.IO.Stream schemaStream = null;
             System.IO.StreamReader schemaFile = null;
             try {
                 _isValidDocument = true;
@@ -253,8 +251,6 @@ namespace Oblafen.ManagementConsole.ConfigLoader {
             finally {
                 if (xmlreader != null)
                     xmlreader.Close();
-                if (schemaStream != null)
-                    schemaStream.Close();
                 if (schemaFile != null)
                     schemaFile.Close();
             }
@@ -272,7 +268,6 @@ namespace Oblafen.ManagementConsole.ConfigLoader {
                 using (FileStream fsWrite = new FileStream(_configFileName, FileMode.Truncate, FileAccess.Write)) {
                     XmlSerializer xSerializer = new XmlSerializer(typeof(ApplicationConfiguration));
                     _appConfig.MainFormSettings = (FormSettings)formSettings;
-                    StringWriter stringWriter = new StringWriter(CultureInfo.CurrentUICulture);
                     xSerializer.Serialize(fsWrite, _appConfig);
                 }
             }

@@ -98,13 +98,13 @@ namespace Oblafen.ManagementConsole
 				// Both paths use the folder of this executable, so the XML and XSD are found
 				// whatever directory the tool is started from.
 				_appConfig = new MCLayoutConfiguration(executableDir + CONFIGFILE_NAME, executableDir + CONFIGFILE_SCHEMA_NAME);
-				Assembly pluginAssemby = _appConfig.LoadModule(PLUGIN_NAME);
+				Assembly pluginAssembly = _appConfig.LoadModule(PLUGIN_NAME);
 
 				// Load the plugin and add it to the plugin container .
 				IPluginConfigInfo pluginInfo = _appConfig[PLUGIN_NAME];
 				// The configured default type name is resolved inside the loaded assembly. The
 				// cast below requires the type to derive from UserControl.
-				Type  pluginType = pluginAssemby.GetType( pluginInfo.DefaultTypeName );
+				Type  pluginType = pluginAssembly.GetType( pluginInfo.DefaultTypeName );
 				_ucPlugin = (UserControl)Activator.CreateInstance( pluginType );
 				
 				// Filling the panel makes the plug-in resize with the window.
@@ -390,8 +390,7 @@ namespace Oblafen.ManagementConsole
 				{
 					// Only the uppercased copy is used for matching, so the switch is
 					// case-insensitive while the file path keeps its original case.
-					string argumentUppercase = argument;
-					argumentUppercase = argumentUppercase.ToUpper();
+					string argumentUppercase = argument.ToUpper();
 					if (argumentUppercase.StartsWith ("/SAVETOXML=")) 
 					{
 						// Removes the 11-character switch prefix, so "/saveToXml=Out.xml" gives

@@ -42,7 +42,7 @@ namespace Oblafen.Tests
         {
             Assembly plugin = typeof(Oblafen.Licensing.KeyDiag.KeyDiagView).Assembly;
             plugin.GetType("Oblafen.Licensing.KeyDiag.ConfigReader")
-                .GetField("KeyDiagConfigReader", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                .GetField("_configReader", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             plugin.GetType("Oblafen.Licensing.KeyDiag.OblafenKeyDiagDisplayInfo")
                 .GetField("_keyDiagDisplayInfo", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
